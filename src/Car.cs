@@ -1,5 +1,3 @@
-using GameDataEditor;
-using Liteum;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

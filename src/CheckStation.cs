@@ -61,7 +61,7 @@ public class CheckStation : MonoBehaviour
             // Ends the run only above safeSpeed; the station is recycled either way.
             if (Game.Instance.moveSpeed.z > Global.instance.safeSpeed)
             {
-                Game.Instance.state = Game.GAME_STATE.GAMEOVER;
+                Game.Instance.state = Game.ST_OVER;
             }
             recycle();
         }

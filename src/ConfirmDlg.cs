@@ -44,7 +44,7 @@ public class ConfirmDlg : BasePopupUI
 
     public virtual void OnBtnClick(GameObject obj)
     {
-        Facade.Instance.SendNotification((int)AudioType.SE_Event, Global.AU_MAIN.click);
+        Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 
         switch (obj.name)
         {

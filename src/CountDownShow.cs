@@ -46,7 +46,7 @@ public class CountDownShow : BasePopupUI
         // Resumes play after an ad if that flag is set, otherwise starts a new game.
         if (!Game.Instance.isWatchAdResume)
         {
-            Facade.Instance.SendNotification(NotificationName.START_GAME);
+            Facade.Instance.SendNotification(Notifications.START_GAME);
         }
         else if (Game.Instance.isWatchAdResume)
         {
@@ -68,7 +68,7 @@ public class CountDownShow : BasePopupUI
         }
         else if (Global.m_gamePause)
         {
-            Facade.Instance.SendNotification((int)AudioType.SE_Game, Global.AU_GAME.start);
+            Facade.Instance.SendNotification(Notifications.STOP_SOUND, Global.AU_GAME.start);
         }
     }
 
@@ -87,7 +87,7 @@ public class CountDownShow : BasePopupUI
 
     private void ShowNum()
     {
-        Facade.Instance.SendNotification((int)AudioType.SE_Event, Global.AU_GAME.start);
+        Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.start);
 
         // Cleared so Update does not start another number while this one animates; the chained
         // callbacks set it again.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using IceEngine;
 using IceEngine.Utils;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 
 public sealed class Effects
 {

@@ -13,7 +13,7 @@ public class FreeDlg : BasePopupUI
 
 	public void OnClick()
 	{
-		Facade.Instance.SendNotification (NotifyConst.AU_PLAY, Global.AU_MAIN.click);
+		Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 		// Buttons are told apart by the name of the object NGUI last hit.
 		GameObject go = UICamera.lastHit.collider.gameObject;
 		switch(go.name)

@@ -314,7 +314,7 @@ public class GameUI : MonoBehaviour {
 	public void OnClickPause()
 	{
 		if(!Global.m_gamePause)
-			Facade.Instance.SendNotification(NotifyConst.GAME_PAUSE);
+			Facade.Instance.SendNotification(Notifications.PAUSE_GAME);
 	}
 
 
@@ -442,7 +442,7 @@ public class GameUI : MonoBehaviour {
 		comboTipObj.SetActive(true);
 		comboTxt.text = "x" + curComboTimes;
 		comboBar.fillAmount = 1;
-		Facade.Instance.SendNotification (NotifyConst.AU_PLAY, Global.AU_GAME.passcar);
+		Facade.Instance.SendNotification (Notifications.PLAY_SOUND, Global.AU_GAME.passcar);
 		ShowAddScoreTxt(Game.Instance.mycarTrans.position.x, 10 * curComboTimes);
 		gold += 10 * curComboTimes;
 		LocalDB.gold += 10 * curComboTimes;

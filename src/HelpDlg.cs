@@ -5,23 +5,23 @@ public class HelpDlg : BaseUI
 {
 	void OnClick()
 	{
-		Facade.Instance.SendNotification((int)AudioType.SE_Event, Global.AU_MAIN.click);
+		Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 
 		// Uses the object last hit by the UI camera to tell which button was clicked.
 		GameObject lastHit = UICamera.lastHit.collider.gameObject;
 		
 		if(lastHit.name.Equals("backBtn"))
 		{
-			Facade.Instance.SendNotification(NotificationName.CLOSE_MENU);
+			Facade.Instance.SendNotification(Notifications.SHOW_MAIN);
 			Hide();
 		}
 	}
 	
 	protected override void _OnBackCommand()
 	{
-		// The back command hides and sends CLOSE_MENU, just like the back button.
+		// The back command hides and sends SHOW_MAIN, just like the back button.
 		base._OnBackCommand();
 	
-		Facade.Instance.SendNotification(NotificationName.CLOSE_MENU);
+		Facade.Instance.SendNotification(Notifications.SHOW_MAIN);
 	}
 }

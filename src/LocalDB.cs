@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using LitJsonX;
+using LitJson;
 
 public sealed class LocalDB {
     public const int SALT = -920816;

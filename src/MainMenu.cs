@@ -24,6 +24,7 @@ public class MainMenu : BaseUI
         IceEngine.Patterns.Facade.Instance.RegisterMediator(new UIMediator());
         IceEngine.Patterns.Facade.Instance.SendNotification((int)Notifications.SHOW_SELECT_CAR);
         RiseSdk.Instance.CloseBanner();
+        parseExtraData();
 
         Hide();
     }

@@ -14,7 +14,7 @@ public class MsgFacade
     static List<MsgMediator> mediators = new List<MsgMediator>();
     #endregion
 
-    public static void sendMsg(MsgType msgId, object body, System.Action action)
+    public static void sendMsg(MsgType msgId, object body = null, System.Action action = null)
     {
         // Walks backwards so destroyed mediators can be removed mid-loop without skipping entries.
         for (int i = mediators.Count - 1; i >= 0; --i)
