@@ -559,11 +559,11 @@ public abstract class Car : DeObject
                     }
                     if (disPos.z > -checkCarDisZ && Mathf.Abs(disPos.z) < checkCarDisZ)
                     {
-                        if (disPos.x < 5.2f)
+                        if (disPos.x >= 0 && disPos.x < 5.2f)
                         {
                             canTurnLeft = false;
                         }
-                        if (disPos.x > -5.2f)
+                        if (disPos.x <= 0 && disPos.x > -5.2f)
                         {
                             canTurnRight = false;
                         }

@@ -18,6 +18,7 @@ public class ElasticRotateBoard : MonoBehaviour {
 	public bool inverse = false;					//鼠标方向反向
 	
 	private Vector3 _originRotate;
+	private Vector3 _curRotate;
 	private Vector3 mousePosition;
 	private bool mouseDown;
 	private Vector3 mouseDownPosition;
@@ -81,13 +82,14 @@ public class ElasticRotateBoard : MonoBehaviour {
 			if(senseDir.z>0) ro.z = ro.z>maxRotateAngle.z ? maxRotateAngle.z : (ro.z<minRotateAngle.z ? minRotateAngle.z : ro.z);
 			else ro.z = _originRotate.z;
 		}
+		_curRotate = ro;
 		if(isLocal) transform.localRotation = Quaternion.Euler(ro);
 		else transform.rotation = Quaternion.Euler(ro);
 	}
 	
 	public Vector3 curRotate{
-		// The getter returns the rest angle, not the current tilt, so the tween starts from there.
-		get{return _originRotate;}
+		// The current tilt as last set (signed), so the release tween starts from it.
+		get{return _curRotate;}
 		set{setRotate(value);}
 	}
 }

@@ -820,6 +820,18 @@ public class Game: MonoBehaviour
     private void updateState()
     {// 更新状态
         gameTime += Time.deltaTime;
+        ui.time = (int)(gameTime * 1000);
+        // Magnet and god mode end after their Global durations, blinking for the last 2 s.
+        if (last_magnetic_time > 0 && Time.time - last_magnetic_time > Global.instance.magnetTime - 2)
+        {
+            last_magnetic_time = 0;
+            ui.HideMagnet(2);
+        }
+        if (last_god_time > 0 && Time.time - last_god_time > Global.instance.godTime - 2)
+        {
+            last_god_time = 0;
+            ui.HideGod(2, SetCarUnHiding);
+        }
         if(_curSpeedState == SPEED_STATE.SPEED_UP)
         {
             accTime -= Time.deltaTime * 30;

@@ -55,6 +55,12 @@ public class GameUI : MonoBehaviour {
 	void Awake(){
 		_instance = this;
 		selectCar = LocalDB.selectCar;
+		magnet = transform.Find("Magnet").GetComponent<Image>();
+		god = transform.Find("God").GetComponent<Image>();
+		attentionSprite = transform.Find("Attention");
+		speedUpSprite = transform.Find("SpeedUp");
+		nitroBar = transform.Find("NitroBar").GetComponent<Slider>();
+		nitroAnim = nitroBar.GetComponent<Animation>();
 	}
 
 	// 游戏开始调用的方法
@@ -70,6 +76,8 @@ public class GameUI : MonoBehaviour {
 
 		speed = Global.instance.myCars[LocalDB.selectCar].minSpeed;
 		Facade.Instance.RegisterMediator(new GameMediator());
+		// Nothing else starts the game; its countdown goes through the mediator just registered.
+		Game.Instance.FirstStart();
 	}
 
 	void Update(){

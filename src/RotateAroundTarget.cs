@@ -175,7 +175,6 @@ public class RotateAroundTarget : MonoBehaviour
         float a = 0.0f;
         float b = 0.0f;
         float xCenter = 0.0f;
-        float yCenter = 0.0f;
         float xOffsetStart = 0.0f;
         float yOffsetStart = 0.0f;
         float zOffsetStart = 0.0f;
@@ -192,7 +191,7 @@ public class RotateAroundTarget : MonoBehaviour
                 zOffsetStart = startPosition.z - rotateCenter.z;
                 yOffsetEnd = endPosition.y - rotateCenter.y;
                 zOffsetEnd = endPosition.z - rotateCenter.z;
-                yCenter = (yOffsetStart + yOffsetEnd) / 2;
+                xCenter = (yOffsetStart + yOffsetEnd) / 2; // setPosition reads the y midpoint from x1Param
                 z1Param = (zOffsetStart + zOffsetEnd) / 2;
                 if(Mathf.Abs(yOffsetStart - yOffsetEnd) < 0.001f)
                 {
@@ -223,7 +222,7 @@ public class RotateAroundTarget : MonoBehaviour
                 xOffsetEnd = endPosition.x - rotateCenter.x;
                 yOffsetEnd = endPosition.y - rotateCenter.y;
                 xCenter = (xOffsetStart + xOffsetEnd) / 2;
-                yCenter = (yOffsetStart + yOffsetEnd) / 2;
+                z1Param = (yOffsetStart + yOffsetEnd) / 2; // setPosition reads the y midpoint from z1Param
                 if (Mathf.Abs(xOffsetStart - xOffsetEnd) < 0.001f)
                 {
                     rotateR = Mathf.Abs(yOffsetEnd - yOffsetStart) / 2;

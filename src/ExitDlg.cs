@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Asks before leaving the game; confirming quits.
+/// </summary>
+public class ExitDlg : ConfirmDlg
+{
+    protected override void OnConfirm()
+    {
+        Application.Quit();
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout), written from this project's callers, with no
+// renderer: the text drawn goes to Host.guiText; buttons are never clicked.
+namespace UnityEngine
+{
+    public static class GUI
+    {
+        public static bool Button(Rect position, string text)
+        {
+            Host.guiText.Add(text);
+            return false;
+        }
+    }
+
+    public static class GUILayout
+    {
+        public static void Label(string text)
+        {
+            Host.guiText.Add(text);
+        }
+
+        public static bool Button(string text)
+        {
+            Host.guiText.Add(text);
+            return false;
+        }
+
+        public static void BeginHorizontal() { }
+
+        public static void EndHorizontal() { }
+    }
+}

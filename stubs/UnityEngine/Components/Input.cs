@@ -1,0 +1,85 @@
+// Stand-in for Unity's Input, written from this project's callers, with no input device: the host program sets
+// the state through Host (HostInput.cs); edges last one frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276
+    }
+
+    public static class Input
+    {
+        internal static Vector3 accel, mouse;
+        // Keys pressed for the current frame only.
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        public static Vector3 acceleration { get { return accel; } }
+        public static Vector3 mousePosition { get { return mouse; } }
+        public static bool anyKey { get { return keys.Count > 0 || buttons[0] || buttons[1] || buttons[2]; } }
+
+        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
+        public static bool GetMouseButton(int button) { return buttons[button]; }
+        public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
+        public static bool GetMouseButtonUp(int button) { return buttonsUp[button]; }
+
+        public static float GetAxis(string axisName)
+        {
+            float value;
+            axes.TryGetValue(axisName, out value);
+            return value;
+        }
+
+        internal static void PressKey(KeyCode key)
+        {
+            keys.Add(key);
+        }
+
+        internal static void SetMouseButton(int button, bool down)
+        {
+            buttons[button] = down;
+            if (down) buttonsDown[button] = true;
+            else buttonsUp[button] = true;
+        }
+
+        internal static void SetAxis(string axisName, float value)
+        {
+            axes[axisName] = value;
+        }
+
+        /// <summary>Called at the end of every frame: key presses and mouse edges end.</summary>
+        internal static void EndFrame()
+        {
+            keys.Clear();
+            for (int i = 0; i < 3; i++)
+            {
+                buttonsDown[i] = false;
+                buttonsUp[i] = false;
+            }
+        }
+
+        internal static void Clear()
+        {
+            EndFrame();
+            accel = Vector3.zero;
+            mouse = Vector3.zero;
+            for (int i = 0; i < 3; i++) buttons[i] = false;
+            axes.Clear();
+        }
+    }
+}

@@ -1,0 +1,201 @@
+// Stand-in for Unity's Component, Behaviour and MonoBehaviour (engine core), with coroutines and Invoke timers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject m_gameObject;
+
+        public GameObject gameObject { get { return m_gameObject; } }
+        public Transform transform { get { return m_gameObject.transform; } }
+        public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
+        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+
+        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
+        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+        public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            m_gameObject.SendMessage(methodName, value, options);
+        }
+
+        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
+
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            m_gameObject.SendMessageUpwards(methodName, value, options);
+        }
+
+        public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_enabled = true;
+
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled == value) return;
+                m_enabled = value;
+                if (this is MonoBehaviour) Host.Refresh((MonoBehaviour)this);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_awoken, m_running, m_started;  // m_running: OnEnable called, OnDisable not yet
+        internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+        readonly List<Invocation> m_invokes = new List<Invocation>();
+
+        class Invocation
+        {
+            public string name;
+            public float time, rate;
+        }
+
+        public static void print(object message) { Debug.Log(message); }
+
+        // Runs to the first yield now; the rest in the frame's coroutine phase.
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            Coroutine c = new Coroutine { routine = routine };
+            m_coroutines.Add(c);
+            c.Step();
+            return c;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in m_coroutines)
+                if (c.routine == routine) c.done = true;
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine c in m_coroutines) c.done = true;
+            m_coroutines.Clear();
+        }
+
+        // Steps the coroutines whose wait is over (endOfFrame: those waiting for WaitForEndOfFrame).
+        internal void StepCoroutines(bool endOfFrame)
+        {
+            foreach (Coroutine c in m_coroutines.ToArray())
+                if (!c.done && c.Ready(endOfFrame)) c.Step();
+            m_coroutines.RemoveAll(c => c.done);
+        }
+
+        public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            m_invokes.Add(new Invocation { name = methodName, time = Time.time + time, rate = repeatRate });
+        }
+
+        public void CancelInvoke() { m_invokes.Clear(); }
+        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.name == methodName); }
+        public bool IsInvoking() { return m_invokes.Count > 0; }
+        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.name == methodName); }
+
+        internal void RunInvokes()
+        {
+            foreach (Invocation i in m_invokes.ToArray())
+            {
+                if (i.time > Time.time || !m_invokes.Contains(i)) continue;
+                if (i.rate > 0) i.time += i.rate;
+                else m_invokes.Remove(i);
+                MethodInfo m = Host.FindMessage(GetType(), i.name, null, false);
+                if (m == null) Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + i.name + " couldn't be called.");
+                else Host.Invoke(this, m, null);
+            }
+        }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal IEnumerator routine;
+        internal bool done;
+        object m_wait;
+        float m_resume;
+        int m_frame = -1;
+
+        internal bool Ready(bool endOfFrame)
+        {
+            if (m_wait is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame || m_frame == Time.frameCount) return false;
+            if (m_wait is WaitForSeconds) return Time.time >= m_resume;
+            if (m_wait is AsyncOperation) return ((AsyncOperation)m_wait).isDone;
+            if (m_wait is Coroutine) return ((Coroutine)m_wait).done;
+            return true;
+        }
+
+        internal void Step()
+        {
+            m_frame = Time.frameCount;
+            try
+            {
+                if (!routine.MoveNext()) { done = true; return; }
+            }
+            catch (Exception e)
+            {
+                Host.LogException(e);
+                done = true;
+                return;
+            }
+            m_wait = routine.Current;
+            if (m_wait is WaitForSeconds) m_resume = Time.time + ((WaitForSeconds)m_wait).m_Seconds;
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    // A scene load: progress rises over a few frames, then the scene is built (Host.Step).
+    public class AsyncOperation : YieldInstruction
+    {
+        internal string m_scene;
+        internal bool m_additive;
+
+        public float progress { get; internal set; }
+        public bool isDone { get; internal set; }
+
+        internal void Advance()
+        {
+            if (progress < 0.9f)
+            {
+                progress = Math.Min(0.9f, progress + 0.3f);
+                return;
+            }
+            Host.s_loads.Remove(this);
+            Host.BuildScene(m_scene, m_additive);
+            progress = 1f;
+            isDone = true;
+        }
+    }
+}
