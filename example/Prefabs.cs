@@ -91,8 +91,6 @@ public static class Prefabs
         return car;
     }
 
-    // CheckStation gets the messages of colliders on its own object: the gate across the road and the booths at
-    // both road edges, which only a car scraping the edge hits.
     static Transform CheckStation()
     {
         var station = Host.NewPrefab("CheckStation");
