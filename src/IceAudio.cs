@@ -40,9 +40,11 @@ public class IceAudio : MonoBehaviour
     {
 
         // Child sources are destroyed, then the sound-off state is applied once, and the component
-        // turns itself off.
+        // turns itself off. Destroy waits for the end of the frame, so each child is detached first.
         while(transform.GetChildCount() > 0){
-            GameObject.Destroy(transform.GetChild(0).gameObject);
+            Transform child = transform.GetChild(0);
+            child.parent = null;
+            GameObject.Destroy(child.gameObject);
         }
         if(_SoundOff){
             PauseAll();

@@ -285,10 +285,12 @@ public class IceScrollPanel : IceBehaviour
 		}
 
         // Auto scroll wraps items instead of moving the content. An item that leaves the window on
-        // the trailing side is relinked to the opposite end.
+        // the trailing side is relinked to the opposite end (the first row's end when itemPosDecrease).
         if (autoScroll && layer != null && layer.MoveItem != null)
         {
             IceMoveItem iTemp = layer.MoveItem.First;
+            // Read before a row is relinked, so that every row moves once a frame.
+            IceMoveItem next;
             Vector3 pos = Vector3.zero;
             float minc = 0;
             float maxc = 0;
@@ -303,14 +305,15 @@ public class IceScrollPanel : IceBehaviour
 
                 while (iTemp != null)
                 {
+                    next = iTemp.Next;
                     pos = iTemp.Trans.localPosition;
                     if (scrollSpeed < 0 && pos.x < minc)
                     {
-                        iTemp.MoveToLast();
+                        if (itemPosDecrease) iTemp.MoveToFirst(); else iTemp.MoveToLast();
                     }
                     else if (scrollSpeed > 0 && pos.x > maxc)
                     {
-                        iTemp.MoveToFirst();
+                        if (itemPosDecrease) iTemp.MoveToLast(); else iTemp.MoveToFirst();
                     }
                     else
                     {
@@ -318,7 +321,7 @@ public class IceScrollPanel : IceBehaviour
                         iTemp.Trans.localPosition = pos;
                     }
 
-                    iTemp = iTemp.Next;
+                    iTemp = next;
                 }
             }
             else
@@ -329,14 +332,15 @@ public class IceScrollPanel : IceBehaviour
 
                 while(iTemp != null)
                 {
+                    next = iTemp.Next;
                     pos = iTemp.Trans.localPosition;
                     if(scrollSpeed < 0 && pos.y < minc)
                     {
-                        iTemp.MoveToLast();
+                        if (itemPosDecrease) iTemp.MoveToFirst(); else iTemp.MoveToLast();
                     }
                     else if(scrollSpeed > 0 && pos.y > maxc)
                     {
-                        iTemp.MoveToFirst();
+                        if (itemPosDecrease) iTemp.MoveToLast(); else iTemp.MoveToFirst();
                     }
                     else
                     {
@@ -344,7 +348,7 @@ public class IceScrollPanel : IceBehaviour
                         iTemp.Trans.localPosition = pos;
                     }
 					
-					iTemp = iTemp.Next;
+					iTemp = next;
                 }
             }
         }

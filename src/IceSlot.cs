@@ -75,6 +75,8 @@ public class IceSlot : MonoBehaviour {
                 {
                     //最下放一个最上
                     Item.MoveToLast();
+                    // Relinked after the last row, which has moved already: the walk is done.
+                    break;
                 }
             }
             // Decelerates linearly until StopSpeed, then holds that speed until the chosen item

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The kit's reusable scripts, each attached to objects in a scene of the test's own and run for some frames.
 /// </summary>
-public class KitTests
+public partial class KitTests
 {
     static GameObject Obj(string name, Transform parent = null)
     {
@@ -383,7 +383,14 @@ public class KitTests
         UnityEngine.Random.InitState(3);
         bool done = false;
         Assert.Equal(3, slot.StartRoll(-1, () => done = true));
-        Host.Frames(60);
+        for (int f = 0; f < 60; f++)
+        {
+            Host.Step();
+            // The rows roll ItemHeight apart.
+            var ys = Array.ConvertAll(slot.Items, t => t.localPosition.y);
+            Array.Sort(ys);
+            for (int i = 1; i < 5; i++) Assert.Equal(100f, ys[i] - ys[i - 1], 2);
+        }
         Assert.False(done);
         Host.Frames(300);
         Assert.True(done);
@@ -427,6 +434,26 @@ public class KitTests
         Host.Frames(40);
         // The end bound: 10 rows minus the 3 shown, of 100 each.
         Assert.Equal(700f, content.localPosition.y, 2);
+    }
+
+    [Fact]
+    public void IceScrollPanel_AutoScrollWrapsRowsEitherWay()
+    {
+        foreach (float speed in new[] { -10f, 10f })
+        {
+            Transform content;
+            IceScrollPanel scroll = ScrollScene(out content);
+            scroll.autoScroll = true;
+            scroll.scrollSpeed = speed;
+            Host.Frames(120);
+            // 1200 px of travel: the 10 rows still stand 100 apart, wrapped around the window.
+            var ys = new List<float>();
+            foreach (Transform row in content) ys.Add(row.localPosition.y);
+            ys.Sort();
+            for (int i = 1; i < ys.Count; i++) Assert.Equal(100f, ys[i] - ys[i - 1], 2);
+            Assert.InRange(ys[0], -1000f, 0f);
+            Assert.InRange(ys[ys.Count - 1], 0f, 1000f);
+        }
     }
 
     [Fact]
