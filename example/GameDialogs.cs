@@ -9,17 +9,17 @@ public static class GameDialogs
     /// <summary>Builds under uiRoot, which must be in GameUI's hierarchy: GameMediator looks there.</summary>
     public static void Build(Transform uiRoot)
     {
-        var pause = Dialog<PauseDlg>(uiRoot, "PauseDlg");
-        Label(pause.transform, "pauseTitle", "Paused");
+        var pause = MainScene.Dialog<PauseDlg>(uiRoot, "PauseDlg");
+        GameSceneBuilder.Label(pause.gameObject, "pauseTitle", "Paused");
         NewButton(pause.transform, "resumeBtn", pause.OnResume);
         NewButton(pause.transform, "pauseRestartBtn", pause.OnRestart);
         NewButton(pause.transform, "pauseHomeBtn", pause.OnHome);
         MainScene.SoundToggle(pause.transform);
 
-        var over = Dialog<GameOverDlg>(uiRoot, "GameOverDlg");
-        Label(over.transform, "overTitle", "Game Over");
-        over.scoreTxt = Label(over.transform, "overScore", "");
-        over.goldTxt = Label(over.transform, "overGold", "");
+        var over = MainScene.Dialog<GameOverDlg>(uiRoot, "GameOverDlg");
+        GameSceneBuilder.Label(over.gameObject, "overTitle", "Game Over");
+        over.scoreTxt = GameSceneBuilder.Label(over.gameObject, "overScore", "");
+        over.goldTxt = GameSceneBuilder.Label(over.gameObject, "overGold", "");
         over.continueBtn = NewButton(over.transform, "continueBtn", over.OnContinue);
         NewButton(over.transform, "overRestartBtn", over.OnRestart);
         NewButton(over.transform, "overHomeBtn", over.OnHome);
@@ -30,23 +30,9 @@ public static class GameDialogs
         MainScene.AddChannel(sound, "bgm", new[] { "bgm" }).autoPlayList = new[] { 0 };
     }
 
-    static T Dialog<T>(Transform parent, string name) where T : Component
-    {
-        var go = MainScene.Node(parent, name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static Text Label(Transform parent, string name, string text)
-    {
-        var label = MainScene.Node(parent, name).AddComponent<Text>();
-        label.text = text;
-        return label;
-    }
-
     static GameObject NewButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)
     {
-        var go = MainScene.Node(parent, name);
+        var go = World.Child(parent.gameObject, name);
         go.AddComponent<Button>().onClick.AddListener(onClick);
         return go;
     }

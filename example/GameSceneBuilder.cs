@@ -66,7 +66,7 @@ public static class GameSceneBuilder
         GameDialogs.Build(canvas.transform);
     }
 
-    static Text Label(GameObject parent, string name, string text)
+    public static Text Label(GameObject parent, string name, string text)
     {
         var label = World.Child(parent, name).AddComponent<Text>();
         label.text = text;

@@ -12,11 +12,11 @@ public static class MainScene
         var root = new GameObject("UI Root");
         root.AddComponent<UIPanel>();
         root.AddComponent<BackKey>();
-        var camera = Node(root.transform, "UICamera");
+        var camera = World.Child(root, "UICamera");
         camera.AddComponent<Camera>();
         camera.AddComponent<UICamera>();
 
-        var menu = Node(root.transform, "MainMenu");
+        var menu = World.Child(root, "MainMenu");
         menu.AddComponent<MainMenu>();
         menu.AddComponent<InitTaltetix>();
 
@@ -37,7 +37,7 @@ public static class MainScene
         Confirm<ExitDlg>(root.transform, "ExitDlg", "exitText", "Quit the game?");
 
         var loading = Dialog<Loading>(root.transform, "Loading");
-        loading.num = Node(loading.transform, "num").AddComponent<Text>();
+        loading.num = World.Child(loading.gameObject, "num").AddComponent<Text>();
 
         AddChannel(NewSoundManager(root.transform), "sound", Enum.GetNames(typeof(Global.AU_MAIN)));
         Prefabs.NewGlobal();
@@ -64,10 +64,10 @@ public static class MainScene
     {
         var dlg = Dialog<RankDlg>(root, "RankDlg");
         Label(dlg.transform, "rankTitle", "Rank");
-        var layer = Node(Node(dlg.transform, "DragPanel").transform, "ItemLayer");
+        var layer = World.Child(World.Child(dlg.gameObject, "DragPanel"), "ItemLayer");
         for (int i = 0; i < 20; i++)
         {
-            var row = Node(layer.transform, "item" + i).transform;
+            var row = World.Child(layer, "item" + i).transform;
             Label(row, "idx", "");
             Label(row, "namefield", "");
             Label(row, "score", "");
@@ -93,10 +93,10 @@ public static class MainScene
     /// </summary>
     public static void SoundToggle(Transform parent)
     {
-        var go = Node(parent, "SoundToggle");
+        var go = World.Child(parent.gameObject, "SoundToggle");
         var toggle = go.AddComponent<Toggle>();
         var button = go.AddComponent<SoundButton>();
-        button.btns = new List<GameObject> { Node(go.transform, "soundOn"), Node(go.transform, "soundOff") };
+        button.btns = new List<GameObject> { World.Child(go, "soundOn"), World.Child(go, "soundOff") };
         toggle.onValueChanged.AddListener(on => button.ToggleValueChange());
     }
 
@@ -107,7 +107,7 @@ public static class MainScene
     /// </summary>
     public static IceSoundManager NewSoundManager(Transform parent)
     {
-        var manager = Node(parent, "SoundManager").AddComponent<IceSoundManager>();
+        var manager = World.Child(parent.gameObject, "SoundManager").AddComponent<IceSoundManager>();
         manager.enabled = false;
         manager.channels = new List<string>();
         return manager;
@@ -120,30 +120,30 @@ public static class MainScene
     public static IceAudio AddChannel(IceSoundManager manager, string channel, string[] clipNames)
     {
         manager.channels.Add(channel);
-        var audio = Node(manager.transform, "[AudioPlayer:" + channel + "]").AddComponent<IceAudio>();
+        var audio = World.Child(manager.gameObject, "[AudioPlayer:" + channel + "]").AddComponent<IceAudio>();
         audio.enabled = false;
         audio.audioClips = Array.ConvertAll(clipNames, n => new AudioClip(n));
         audio.autoPlayList = new int[0];
         return audio;
     }
 
-    static T Dialog<T>(Transform parent, string name) where T : Component
+    public static T Dialog<T>(Transform parent, string name) where T : Component
     {
-        var go = Node(parent, name);
+        var go = World.Child(parent.gameObject, name);
         go.SetActive(false);
         return go.AddComponent<T>();
     }
 
     static UILabel Label(Transform parent, string name, string text)
     {
-        var label = Node(parent, name).AddComponent<UILabel>();
+        var label = World.Child(parent.gameObject, name).AddComponent<UILabel>();
         label.text = text;
         return label;
     }
 
     static GameObject Button(Transform parent, string name, GameObject target, string functionName, bool passSelf = false)
     {
-        var go = Node(parent, name);
+        var go = World.Child(parent.gameObject, name);
         go.AddComponent<BoxCollider>();
         var message = go.AddComponent<ButtonMessage>();
         message.target = target;
@@ -152,10 +152,4 @@ public static class MainScene
         return go;
     }
 
-    public static GameObject Node(Transform parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        return go;
-    }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class GameScene : MonoBehaviour
 {
-    public const float ROAD_LENGTH = 100;
+    private const float ROAD_LENGTH = 100;
     private const int ROAD_COUNT = 6;
     private const float ITEM_GAP = 60;
     private const float ITEM_AHEAD = 300;

@@ -29,7 +29,6 @@ public class UILabel : UIWidget
 public class UIPanel : MonoBehaviour
 {
     public float alpha = 1f;
-    public int depth;
 
     // The active, enabled widgets under this panel, gathered on each read.
     public List<UIWidget> widgets

@@ -8,19 +8,14 @@ namespace IceEngine.Utils
     public static class SafeObjPool<T> where T : class
     {
         private static readonly Dictionary<int, List<T>> pools = new Dictionary<int, List<T>>();
-        private static readonly Dictionary<int, int> limits = new Dictionary<int, int>();
 
         /// <summary>
-        /// Starts an empty pool for id. With fixedSize the pool keeps at most size objects and Add
-        /// leaves out the rest; otherwise it grows.
+        /// Starts an empty pool for id with room for size objects; it grows past that. Every caller
+        /// passes fixedSize false, so no size limit is kept.
         /// </summary>
         public static void Init(int id, int size, bool fixedSize)
         {
             pools[id] = new List<T>(size);
-            if (fixedSize)
-                limits[id] = size;
-            else
-                limits.Remove(id);
         }
 
         /// <summary>
@@ -34,9 +29,6 @@ namespace IceEngine.Utils
                 pool = new List<T>();
                 pools[id] = pool;
             }
-            int limit;
-            if (limits.TryGetValue(id, out limit) && pool.Count >= limit)
-                return;
             pool.Add(obj);
         }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
             set { Input.mouse = value; }
         }
 
-        /// <summary>The key is down for the next frame only: GetKeyDown, GetKey and anyKey are true during it.</summary>
+        /// <summary>The key is down for the next frame only: GetKeyDown and anyKey are true during it.</summary>
         public static void KeyDown(KeyCode key)
         {
             Input.PressKey(key);

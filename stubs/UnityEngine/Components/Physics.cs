@@ -104,7 +104,6 @@ namespace UnityEngine
         public Collider collider { get; private set; }
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
-        public GameObject gameObject { get { return transform.gameObject; } }
     }
 
     public struct RaycastHit
@@ -112,7 +111,6 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 point { get; set; }
         public float distance { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 

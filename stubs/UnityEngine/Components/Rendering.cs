@@ -45,13 +45,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color GetColor(string name)
-        {
-            Color color;
-            colors.TryGetValue(name, out color);
-            return color;
-        }
-
         public void SetColor(string name, Color value)
         {
             colors[name] = value;
@@ -124,28 +117,20 @@ namespace UnityEngine
         bool playing;
 
         public float time { get; set; }
-        public bool isPlaying { get { return playing; } }
 
         public void Play()
         {
             playing = true;
         }
-
-        public void Stop()
-        {
-            playing = false;
-        }
     }
 
     public enum QueueMode
     {
-        CompleteOthers,
         PlayNow
     }
 
     public enum PlayMode
     {
-        StopSameLayer,
         StopAll
     }
 
@@ -194,11 +179,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             this.alpha = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return alpha;
         }
     }
 

@@ -15,27 +15,10 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessageUpwards(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_gameObject.SendMessageUpwards(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -52,8 +35,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour) Host.Refresh((MonoBehaviour)this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -68,8 +49,6 @@ namespace UnityEngine
             public float time, rate;
         }
 
-        public static void print(object message) { Debug.Log(message); }
-
         // Runs to the first yield now; the rest in the frame's coroutine phase.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -77,17 +56,6 @@ namespace UnityEngine
             m_coroutines.Add(c);
             c.Step();
             return c;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines)
-                if (c.routine == routine) c.done = true;
         }
 
         public void StopAllCoroutines()
@@ -110,11 +78,6 @@ namespace UnityEngine
         {
             m_invokes.Add(new Invocation { name = methodName, time = Time.time + time, rate = repeatRate });
         }
-
-        public void CancelInvoke() { m_invokes.Clear(); }
-        public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.name == methodName); }
-        public bool IsInvoking() { return m_invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.name == methodName); }
 
         internal void RunInvokes()
         {

@@ -14,16 +14,14 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static bool isEditor { get { return false; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
-        public static void LoadLevel(string name) { Host.BuildScene(name, false); }
         public static AsyncOperation LoadLevelAsync(string name) { return Host.LoadAsync(name, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Host.LoadAsync(name, true); }
 
@@ -72,7 +70,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
     }

@@ -24,11 +24,6 @@ namespace UnityEngine
             Host.s_objects.Add(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
@@ -43,8 +38,6 @@ namespace UnityEngine
         // Under a prefab made by Host.NewPrefab: never woken, updated or found.
         internal bool isAsset { get { return m_transform.root.gameObject.m_prefab; } }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value) return;
@@ -53,7 +46,7 @@ namespace UnityEngine
         }
 
         [Obsolete("Use activeSelf, activeInHierarchy or SetActive")]
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool active { get { return activeInHierarchy; } }
 
         [Obsolete("Use SetActive")]
         public void SetActiveRecursively(bool state)
@@ -119,12 +112,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -133,35 +120,12 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (t.gameObject.activeInHierarchy && c != null) return c;
-            }
-            return default(T);
-        }
-
         // Calls the method on every MonoBehaviour of an active object, private and inherited ones included.
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-                found |= t.gameObject.Deliver(methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
         bool Deliver(string methodName, object value)
         {

@@ -8,14 +8,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        static int s_nextId;
-        readonly int m_id = ++s_nextId;
         string m_name = "";
         internal bool m_destroyed;
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
-
-        public int GetInstanceID() { return m_id; }
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -82,15 +78,6 @@ namespace UnityEngine
                     CopyFields(pair.Key, pair.Value, map);
             Host.RefreshTree(clone);
             return map[original];
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Instantiate(original);
-            Transform t = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return clone;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public sealed class Transform : Component, IEnumerable
     {
@@ -36,15 +36,12 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         static Vector3 Divide(Vector3 v, Vector3 s) { return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z); }
 
         // Setting the parent keeps the world pose, as Unity.
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -89,21 +86,12 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
         {
-            Quaternion q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-            else rotation = q * rotation;
+            m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
         }
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
+            m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }

@@ -4,16 +4,12 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        static int s_Seed;
 
         // Restarts the sequence, so tests can repeat a run.
         public static void InitState(int seed)
         {
-            s_Seed = seed;
             rng = new System.Random(seed);
         }
-
-        public static int seed { get { return s_Seed; } set { InitState(value); } }
 
         // Uniform in [0, 1], both ends included.
         public static float value { get { return rng.Next(0x1000001) / (float)0x1000000; } }
