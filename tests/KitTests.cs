@@ -312,10 +312,8 @@ public partial class KitTests
         Near(target.position, cam.position);
     }
 
-    [Fact]
-    public void TouchLine_ClosedLoopHoldsPointAndBounds()
+    static void LineScene(TouchLine line)
     {
-        var line = new TouchLine();
         TestWorld.Scene(() =>
         {
             Cam();
@@ -324,6 +322,13 @@ public partial class KitTests
             Host.RegisterResource("TouchLine/LineSegObj", seg);
         });
         line.InitTouchLine();
+    }
+
+    [Fact]
+    public void TouchLine_ClosedLoopHoldsPointAndBounds()
+    {
+        var line = new TouchLine();
+        LineScene(line);
         Action<float, float> touch = (x, y) => { Host.mousePosition = new Vector3(x, y, 0); line.GenerateTouchLine(); };
         touch(540, 260);
         touch(740, 260);
@@ -344,14 +349,7 @@ public partial class KitTests
     public void TouchLine_StraightModeKeepsOneSegment()
     {
         var line = new TouchLine();
-        TestWorld.Scene(() =>
-        {
-            Cam();
-            var seg = Host.NewPrefab("LineSeg");
-            seg.AddComponent<LineRenderer>();
-            Host.RegisterResource("TouchLine/LineSegObj", seg);
-        });
-        line.InitTouchLine();
+        LineScene(line);
         line.SetStraightLine(true);
         for (int i = 0; i < 5; i++)
         {

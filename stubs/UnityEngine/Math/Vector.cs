@@ -80,24 +80,12 @@ namespace UnityEngine
             return current + to / Mathf.Sqrt(sqr) * maxDistanceDelta;
         }
 
-        // Critically damped spring over Time.deltaTime; never overshoots the target.
+        // Mathf.SmoothDamp on each axis.
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            float dt = Time.deltaTime;
-            smoothTime = Mathf.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float k = omega * dt;
-            float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 change = current - target;
-            Vector3 temp = (currentVelocity + change * omega) * dt;
-            currentVelocity = (currentVelocity - temp * omega) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(target - current, output - target) > 0)
-            {
-                output = target;
-                currentVelocity = zero;
-            }
-            return output;
+            return new Vector3(Mathf.SmoothDamp(current.x, target.x, ref currentVelocity.x, smoothTime),
+                Mathf.SmoothDamp(current.y, target.y, ref currentVelocity.y, smoothTime),
+                Mathf.SmoothDamp(current.z, target.z, ref currentVelocity.z, smoothTime));
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
