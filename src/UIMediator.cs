@@ -37,9 +37,8 @@ public class UIMediator : Mediator
     public override int[] ListNotificationInterests()
     {
         return new int[] {
-            Notifications.SHOW_SELECT_CAR, Notifications.HIDE_SELECT_CAR, Notifications.SHOW_MAIN,
-            Notifications.SHOW_RANK, Notifications.SHOW_HELP, Notifications.HIDE_HELP,
-            Notifications.SHOW_RATE, Notifications.SHOW_FREE_DLG, Notifications.SHOW_NOT_ENOUGH_GOLD,
+            Notifications.SHOW_SELECT_CAR, Notifications.SHOW_MAIN, Notifications.SHOW_RANK,
+            Notifications.SHOW_HELP, Notifications.SHOW_RATE, Notifications.SHOW_FREE_DLG, Notifications.SHOW_NOT_ENOUGH_GOLD,
             Notifications.SHOW_EXIT, Notifications.LOAD_GAME, Notifications.PLAY_SOUND,
             Notifications.SOUND_OFF
         };
@@ -59,9 +58,6 @@ public class UIMediator : Mediator
             case Notifications.SHOW_MAIN:
                 selectCar.Show();
                 break;
-            case Notifications.HIDE_SELECT_CAR:
-                selectCar.Hide();
-                break;
             case Notifications.SHOW_RANK:
                 selectCar.Hide();
                 rank.Show();
@@ -69,9 +65,6 @@ public class UIMediator : Mediator
             case Notifications.SHOW_HELP:
                 selectCar.Hide();
                 help.Show();
-                break;
-            case Notifications.HIDE_HELP:
-                help.Hide();
                 break;
             case Notifications.SHOW_RATE:
                 rate.ShowOn(selectCar.gameObject);

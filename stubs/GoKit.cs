@@ -73,29 +73,29 @@ public class GoTweenConfig
 
     public GoTweenConfig rotation(Vector3 endValue, bool isRelative = false)
     {
-        return add(o => ((Transform)o).eulerAngles, (o, v) => ((Transform)o).eulerAngles = v, endValue, isRelative, true);
+        return add(o => ((Transform)o).eulerAngles, (o, v) => ((Transform)o).eulerAngles = v, endValue, true);
     }
 
     public GoTweenConfig position(Vector3 endValue, bool isRelative = false)
     {
-        return add(o => ((Transform)o).position, (o, v) => ((Transform)o).position = v, endValue, isRelative, false);
+        return add(o => ((Transform)o).position, (o, v) => ((Transform)o).position = v, endValue, false);
     }
 
     public GoTweenConfig localPosition(Vector3 endValue, bool isRelative = false)
     {
-        return add(o => ((Transform)o).localPosition, (o, v) => ((Transform)o).localPosition = v, endValue, isRelative, false);
+        return add(o => ((Transform)o).localPosition, (o, v) => ((Transform)o).localPosition = v, endValue, false);
     }
 
     // A float is carried in the x of a Vector3.
     public GoTweenConfig floatProp(string propertyName, float endValue)
     {
         return add(o => new Vector3((float)GetMember(o, propertyName), 0, 0), (o, v) => SetMember(o, propertyName, v.x),
-            new Vector3(endValue, 0, 0), false, false);
+            new Vector3(endValue, 0, 0), false);
     }
 
     public GoTweenConfig vector3Prop(string propertyName, Vector3 endValue)
     {
-        return add(o => (Vector3)GetMember(o, propertyName), (o, v) => SetMember(o, propertyName, v), endValue, false, false);
+        return add(o => (Vector3)GetMember(o, propertyName), (o, v) => SetMember(o, propertyName, v), endValue, false);
     }
 
     public GoTweenConfig setEaseType(GoEaseType easeType)
@@ -110,9 +110,9 @@ public class GoTweenConfig
         return this;
     }
 
-    GoTweenConfig add(Func<object, Vector3> get, Action<object, Vector3> set, Vector3 end, bool relative, bool angles)
+    GoTweenConfig add(Func<object, Vector3> get, Action<object, Vector3> set, Vector3 end, bool angles)
     {
-        properties.Add(new GoTweenProperty { get = get, set = set, end = end, relative = relative, angles = angles });
+        properties.Add(new GoTweenProperty { get = get, set = set, end = end, angles = angles });
         return this;
     }
 
@@ -140,15 +140,15 @@ class GoTweenProperty
     public Func<object, Vector3> get;
     public Action<object, Vector3> set;
     public Vector3 end;
-    public bool relative, angles;
+    public bool angles;
     Vector3 start, diff;
 
     public void Start(object target)
     {
         start = get(target);
-        diff = relative ? end : end - start;
-        // Absolute Euler angles turn the short way round.
-        if (angles && !relative)
+        diff = end - start;
+        // Euler angles turn the short way round.
+        if (angles)
             diff = new Vector3(ShortAngle(diff.x), ShortAngle(diff.y), ShortAngle(diff.z));
     }
 

@@ -5,14 +5,8 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-    public Color color = Color.white;
+    public float alpha = 1f;
     public int depth;
-
-    public float alpha
-    {
-        get { return color.a; }
-        set { color.a = value; }
-    }
 }
 
 public class UISprite : UIWidget
@@ -28,8 +22,6 @@ public class UILabel : UIWidget
 
 public class UIPanel : MonoBehaviour
 {
-    public float alpha = 1f;
-
     // The active, enabled widgets under this panel, gathered on each read.
     public List<UIWidget> widgets
     {

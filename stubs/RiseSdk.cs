@@ -9,9 +9,6 @@ public class RiseSdk
 {
     static RiseSdk instance;
 
-    // Makes rewarded videos report "skipped" (as does the setting RISESDK_SKIP_ADS=1).
-    public static bool skipAds;
-
     public static RiseSdk Instance
     {
         get
@@ -48,7 +45,7 @@ public class RiseSdk
 
     public void ShowRewardAd(int adPos)
     {
-        bool skipped = skipAds || Environment.GetEnvironmentVariable("RISESDK_SKIP_ADS") == "1";
+        bool skipped = Environment.GetEnvironmentVariable("RISESDK_SKIP_ADS") == "1";
         Debug.Log("RiseSdk: ShowRewardAd " + adPos + (skipped ? " (skipped)" : " (completed)"));
         RiseSdkListener.Instance.Queue(!skipped, adPos);
     }

@@ -1,5 +1,5 @@
 // Stand-in for the iTween animation plug-in, written from this project's callers (MoveSample,
-// RotateSample): MoveBy and RotateBy move a GameObject over time, eased, with optional looping.
+// RotateSample): MoveBy and RotateBy move a GameObject over time, eased, back and forth (loopType pingPong).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -9,7 +9,7 @@ public class iTween : MonoBehaviour
     bool rotate;
     Vector3 amount;
     float time, delay;
-    string easeType, loopType;
+    string easeType;
     float runningTime;
     bool reverse;
     // The share of amount already applied, so each frame moves by the difference.
@@ -41,8 +41,7 @@ public class iTween : MonoBehaviour
         tween.amount = new Vector3(Get(args, "x", 0), Get(args, "y", 0), Get(args, "z", 0)) * (rotate ? 360f : 1f);
         tween.time = Get(args, "time", 1);
         tween.delay = Get(args, "delay", 0);
-        tween.easeType = args.ContainsKey("easeType") ? args["easeType"].ToString() : "easeOutExpo";
-        tween.loopType = args.ContainsKey("loopType") ? args["loopType"].ToString() : "none";
+        tween.easeType = args["easeType"].ToString();
     }
 
     static float Get(Hashtable args, string key, float fallback)
@@ -62,14 +61,9 @@ public class iTween : MonoBehaviour
         Apply(Ease(reverse ? 1f - percentage : percentage));
         if (percentage < 1f)
             return;
-        // An end reached: pingPong turns back, loop starts over from the start, otherwise done.
+        // An end reached: pingPong turns back.
         runningTime = 0;
-        if (loopType == "pingPong")
-            reverse = !reverse;
-        else if (loopType == "loop")
-            Apply(0);
-        else
-            Destroy(this);
+        reverse = !reverse;
     }
 
     // Moves or turns in the object's own space to the eased share of amount.
@@ -88,19 +82,15 @@ public class iTween : MonoBehaviour
     {
         switch (easeType)
         {
-            case "linear":
-                return t;
-            case "easeInOutExpo":
-                if (t == 0 || t == 1)
-                    return t;
-                return t < 0.5f ? MathF.Pow(2, 20 * t - 10) / 2 : (2 - MathF.Pow(2, -20 * t + 10)) / 2;
             case "easeInOutBack":
                 const float s = 1.70158f * 1.525f;
                 return t < 0.5f
                     ? (2 * t) * (2 * t) * ((s + 1) * 2 * t - s) / 2
                     : ((2 * t - 2) * (2 * t - 2) * ((s + 1) * (2 * t - 2) + s) + 2) / 2;
-            default: // easeOutExpo, iTween's default
-                return t == 1 ? 1 : 1 - MathF.Pow(2, -10 * t);
+            default: // easeInOutExpo
+                if (t == 0 || t == 1)
+                    return t;
+                return t < 0.5f ? MathF.Pow(2, 20 * t - 10) / 2 : (2 - MathF.Pow(2, -20 * t + 10)) / 2;
         }
     }
 }

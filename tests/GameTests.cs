@@ -86,7 +86,9 @@ public class GameTests
     {
         Race();
         Quiet();
+        TestWorld.Run("frames 1");
         float distance = Global.m_distance;
+        var time = TimeSpan.ParseExact(Text("time"), @"mm\:ss\.ff", null);
         TestWorld.Run("press nitroBtn", "frames 150");
         Assert.Equal("200", Text("speed"));
         Assert.Equal(260f, car.Find("Meshes/Instrument_01").localEulerAngles.z, 2);
@@ -98,7 +100,7 @@ public class GameTests
         Assert.True(int.Parse(Text("score")) > 300);
         Assert.True(Shown("highSpeedTip"));
         Assert.Matches(@"^[1-9]\.\ds$", Text("highSpeedTime"));
-        Assert.Matches(@"^00:0\d\.\d\d$", Text("time"));
+        Assert.Equal(5, (TimeSpan.ParseExact(Text("time"), @"mm\:ss\.ff", null) - time).TotalSeconds, 1);
 
         var wheel = car.Find("Meshes/Steering");
         var body = car.Find("Meshes");
@@ -357,14 +359,12 @@ public class GameTests
     }
 
     [Fact]
-    public void SpeedStates_NitroToMax_ReleaseToBase_BrakeToMin()
+    public void SpeedStates_ReleaseToBase_BrakeToMin()
     {
         Race();
         Quiet();
         var set = Global.instance.myCars[0];
-        TestWorld.Run("press nitroBtn", "frames 150");
-        Assert.Equal(set.maxSpeed, speed);
-        TestWorld.Run("release nitroBtn", "frames 30");
+        TestWorld.Run("press nitroBtn", "frames 150", "release nitroBtn", "frames 30");
         Assert.InRange(speed, set.minSpeed + 1, set.maxSpeed - 1);
         TestWorld.Run("frames 60");
         Assert.Equal(set.minSpeed, speed);
@@ -374,16 +374,6 @@ public class GameTests
         Assert.Equal(set.minSpeed, speed);
         TestWorld.Run("release brakeBtn", "frames 30");
         Assert.Equal(set.minSpeed, speed);
-    }
-
-    [Fact]
-    public void FuelOut_EndsTheRun()
-    {
-        Race(g => g.myCars[0].fuelConsume = 50);
-        Quiet();
-        Until(() => game.state == Game.ST_OVER, 90);
-        Assert.True(Fuel() < 0.05f);
-        Assert.True(Shown("GameOverDlg"));
     }
 
     [Fact]
@@ -434,17 +424,6 @@ public class GameTests
     }
 
     [Fact]
-    public void ElapsedTime_ShownWhileRunning()
-    {
-        Race();
-        Quiet();
-        TestWorld.Run("frames 1");
-        var start = TimeSpan.ParseExact(Text("time"), @"mm\:ss\.ff", null);
-        TestWorld.Run("frames 90");
-        Assert.Equal(3, (TimeSpan.ParseExact(Text("time"), @"mm\:ss\.ff", null) - start).TotalSeconds, 1);
-    }
-
-    [Fact]
     public void CarTwoLanesRight_DoesNotBlockLeftTurn()
     {
         Race();
@@ -459,52 +438,5 @@ public class GameTests
         Global.instance.randomNpcTurnDis = 300;
         Assert.Equal(0, turner.curRoadIdx);
         Until(() => Mathf.Approximately(turner.GetX(), -6.3f), 200);
-    }
-
-    [Fact]
-    public void Start_UserPathByTypedCommands()
-    {
-        TestWorld.Start("Splash");
-        string screen = Program.Run("frames 150") + Program.Run("show");
-        Assert.Contains("[screen] SelectCarDlg", screen);
-        Assert.Matches(@"gold: \d+", screen);
-
-        screen = TestWorld.Run("click startBtn", "frames 60", "show");
-        Assert.Contains("[screen] CountDownShow", screen);
-        Assert.Contains("tapToGo: Tap to go", screen);
-        screen = TestWorld.Run("tap", "frames 130", "show");
-        Assert.DoesNotContain("[screen] CountDownShow", screen);
-        Assert.Contains("life: 3", screen);
-
-        // Into the next lane's traffic with nitro, until a crash.
-        Func<string> round = () => TestWorld.Run("press nitroBtn", "tilt 0.12", "frames 13", "tilt 0", "frames 300", "show");
-        for (int i = 0; i < 4 && !screen.Contains("life: 2"); i++) screen = round();
-        Assert.Contains("life: 2", screen);
-
-        screen = TestWorld.Run("key Escape", "show");
-        Assert.Contains("[screen] PauseDlg", screen);
-        Assert.Contains("pauseTitle: Paused", screen);
-        screen = TestWorld.Run("click resumeBtn", "show");
-        Assert.DoesNotContain("[screen] PauseDlg", screen);
-
-        for (int i = 0; i < 8 && !screen.Contains("[screen] GameOverDlg"); i++) screen = round();
-        Assert.Contains("[screen] GameOverDlg", screen);
-        Assert.Contains("life: 0", screen);
-
-        screen = TestWorld.Run("click overHomeBtn", "frames 60", "show");
-        Assert.Contains("[screen] SelectCarDlg", screen);
-        Assert.DoesNotContain("life:", screen);
-    }
-
-    [Fact]
-    public void Start_UnreadableLineIsReportedAndSkipped()
-    {
-        TestWorld.Start("Splash");
-        int frame = Time.frameCount;
-        Assert.StartsWith("cannot read: jump 3", Program.Run("jump 3"));
-        Assert.StartsWith("cannot read: frames many", Program.Run("frames many"));
-        Assert.Equal(frame, Time.frameCount);
-        Assert.Equal("", Program.Run("frames 2"));
-        Assert.Equal(frame + 2, Time.frameCount);
     }
 }

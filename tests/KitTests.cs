@@ -19,7 +19,7 @@ public partial class KitTests
     static Camera Cam()
     {
         var cam = Obj("Camera").AddComponent<Camera>();
-        cam.tag = "MainCamera";
+        cam.gameObject.tag = "MainCamera";
         cam.transform.position = new Vector3(0, 0, -10);
         return cam;
     }
@@ -214,7 +214,7 @@ public partial class KitTests
         float angle = Mathf.PI / 8;
         Assert.Equal(angle, orbit.angle, 3);
         Near(new Vector3(5 * Mathf.Sin(angle), 0, 5 * Mathf.Cos(angle)), orbit.transform.position);
-        Near(-orbit.transform.position.normalized, orbit.transform.forward);
+        Near(-orbit.transform.position.normalized, orbit.transform.rotation * Vector3.forward);
     }
 
     [Fact]
@@ -286,7 +286,7 @@ public partial class KitTests
         });
         Host.Frames(90);
         Near(new Vector3(0, 5, -10), cam.position, 0.05f);
-        Near(-cam.position.normalized, cam.forward, 0.01f);
+        Near(-cam.position.normalized, cam.rotation * Vector3.forward, 0.01f);
         target.eulerAngles = new Vector3(0, 90, 0);
         Host.Frames(90);
         Near(new Vector3(-10, 5, 0), cam.position, 0.05f);
@@ -358,7 +358,7 @@ public partial class KitTests
             line.GenerateTouchLine();
             Host.Step();
         }
-        LineRenderer seg1 = Assert.Single(UnityEngine.Object.FindObjectsOfType<LineRenderer>());
+        LineRenderer seg1 = (LineRenderer)Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(LineRenderer)));
         // From the first touch to the last, 160 px apart on screen.
         Vector3 a = TouchLine.GetScreenPoint(seg1.bounds.min), b = TouchLine.GetScreenPoint(seg1.bounds.max);
         Assert.Equal(500f, Mathf.Min(a.x, b.x), 1);
@@ -469,10 +469,10 @@ public partial class KitTests
         });
         list.transform.Find("other").localPosition = new Vector3(9, 9, 9);
         list.ItemSize = new Vector2(50, 20);
-        Assert.Equal(new Vector3(0, 0, 0), list.transform.Find("item1").localPosition);
-        Assert.Equal(new Vector3(-50, 5, 0), list.transform.Find("item2").localPosition);
-        Assert.Equal(new Vector3(-100, 10, 0), list.transform.Find("item10").localPosition);
-        Assert.Equal(new Vector3(9, 9, 9), list.transform.Find("other").localPosition);
+        Near(new Vector3(0, 0, 0), list.transform.Find("item1").localPosition);
+        Near(new Vector3(-50, 5, 0), list.transform.Find("item2").localPosition);
+        Near(new Vector3(-100, 10, 0), list.transform.Find("item10").localPosition);
+        Near(new Vector3(9, 9, 9), list.transform.Find("other").localPosition);
         list.transform.Find("item2").gameObject.SetActive(false);
         Assert.Equal(new[] { "item1", "item10" }, list.ActiveItems.ConvertAll(t => t.name));
     }

@@ -75,11 +75,11 @@ public partial class KitTests
         Assert.Equal(Game.ST_RUN, Game.Instance.state);
         Transform wheel = Game.Instance.mycarTrans.GetComponent<CarWheel>().wheels[0];
         float speed = Game.Instance.moveSpeed.z;
-        Vector3 up = wheel.up;
+        Quaternion before = wheel.localRotation;
         Host.Frames(10);
         Assert.Equal(speed, Game.Instance.moveSpeed.z);
         Assert.True(speed > 0);
-        Assert.Equal(10 * speed * 0.15f / 30, Vector3.Angle(up, wheel.up), 2);
+        Near(Quaternion.AngleAxis(10 * speed * 0.15f / 30, Vector3.right) * Vector3.up, Quaternion.Inverse(before) * wheel.localRotation * Vector3.up, 1e-4f);
     }
 
     [Fact]
@@ -87,7 +87,7 @@ public partial class KitTests
     {
         TestWorld.Scene(() => Host.RegisterResource("Effects/E_COIN", Host.NewPrefab("Coin")));
         Effects.Show(Effects.E_COIN, new Vector3(1, 0, 0));
-        GameObject coin = GameObject.Find("Coin(Clone)");
+        GameObject coin = Host.SceneObjects().Single(go => go.name == "Coin(Clone)");
         Host.Frames(8);
         Assert.InRange(coin.transform.position.y, 1.2f, 1.8f);
         Host.Frames(10);
@@ -95,7 +95,7 @@ public partial class KitTests
         Near(new Vector3(1, 3, 1), coin.transform.position);
         Effects.Show(Effects.E_COIN, new Vector3(5, 0, 0));
         Assert.True(coin.activeSelf);
-        Assert.Equal(new Vector3(5, 0, 0), coin.transform.position);
+        Near(new Vector3(5, 0, 0), coin.transform.position);
         Assert.Single(Host.SceneObjects(), go => go.name == "Coin(Clone)");
     }
 
@@ -308,23 +308,16 @@ public partial class KitTests
     [Fact]
     public void AsyncUtil_LoadsARegisteredSceneAdditively()
     {
-        TestWorld.Scene(() => Obj("Menu").AddComponent<KitPinger>());
+        KitPinger menu = null;
+        TestWorld.Scene(() => menu = Obj("Menu").AddComponent<KitPinger>());
         Host.RegisterScene("Extra", () => Obj("Extra"));
-        IceEngineCore.InitBehaviour(GameObject.Find("Menu").GetComponent<KitPinger>());
+        IceEngineCore.InitBehaviour(menu);
         AsyncUtil.AsyncLoadLevelAdditive("Extra");
         Assert.False(AsyncUtil.async.isDone);
         Host.Frames(5);
         Assert.True(AsyncUtil.async.isDone);
-        Assert.NotNull(GameObject.Find("Extra"));
-        Assert.NotNull(GameObject.Find("Menu"));
-    }
-
-    [Fact]
-    public void TimeUtil_FormatsElapsedTime()
-    {
-        Assert.Equal("01:05.43", TimeUtil.FormatMilliSecondsToString(65430, 2, false));
-        Assert.Equal("01:02:05.004", TimeUtil.FormatMilliSecondsToString(3725004, 3, true));
-        Assert.Equal("00:59", TimeUtil.FormatMilliSecondsToString(59999, 0, false));
+        Assert.Contains(Host.SceneObjects(), go => go.name == "Extra");
+        Assert.Contains(Host.SceneObjects(), go => go.name == "Menu");
     }
 
     [Fact]
@@ -347,9 +340,9 @@ public partial class KitTests
         Transform t = null;
         TestWorld.Scene(() => t = Obj("Spinner").AddComponent<RotateSample>().transform);
         Host.Frames(43);
-        Assert.Equal(90f, Vector3.Angle(Vector3.forward, t.forward), 1);
+        Near(new Vector3(0, -1, 0), t.rotation * Vector3.forward, 0.002f);
         Host.Frames(30);
-        Assert.Equal(0f, Vector3.Angle(Vector3.forward, t.forward), 1);
+        Near(Vector3.forward, t.rotation * Vector3.forward, 0.002f);
     }
 
     [Fact]

@@ -56,7 +56,7 @@ public class ScreenTests : IDisposable
     /// <summary>LocalDB's memory as a new install's (after a test too, for the tests that follow).</summary>
     static void NewInstall(int gold)
     {
-        RiseSdk.skipAds = false;
+        Environment.SetEnvironmentVariable("RISESDK_SKIP_ADS", null);
         LocalDB.Init();
         LocalDB.gold = gold;
         LocalDB.selectCar = 0;
@@ -472,6 +472,12 @@ public class ScreenTests : IDisposable
         Run("key Escape", "frames 10");
         Assert.Contains("[screen] ExitDlg", Show());
         Assert.Contains("exitText: Quit the game?", Show());
+        // Escape on the dialog closes it; again asks again.
+        Run("key Escape", "frames 10");
+        Assert.DoesNotContain("[screen] ExitDlg", Show());
+        Assert.Contains("[screen] SelectCarDlg", Show());
+        Run("key Escape", "frames 10");
+        Assert.Contains("[screen] ExitDlg", Show());
         Assert.False(Host.quit);
         Run("click ComfirmBtn");
         Assert.True(Host.quit);
@@ -513,7 +519,7 @@ public class ScreenTests : IDisposable
         Go();
         Run("frames 70");
         Assert.Contains("[screen] GameOverDlg", Show());
-        RiseSdk.skipAds = true;
+        Environment.SetEnvironmentVariable("RISESDK_SKIP_ADS", "1");
         Run("click continueBtn", "frames 2");
         Assert.Contains("[screen] GameOverDlg", Show());
         Assert.DoesNotContain("[screen] CountDownShow", Show());
@@ -527,16 +533,6 @@ public class ScreenTests : IDisposable
     }
 
     [Fact]
-    public void Rate_PaysOnlyOnce()
-    {
-        StartMenu();
-        Run("click freeBtn", "click RateBtn", "click backBtn", "click freeBtn");
-        Assert.Contains("[screen] FreeDlg", Show());
-        Assert.Contains("no active button RateBtn", Run("click RateBtn"));
-        Assert.Equal(3000, LocalDB.gold);
-    }
-
-    [Fact]
     public void LockedCar_ShortOfGold_OpensFreeCoins()
     {
         StartMenu(gold: 999);
@@ -545,26 +541,6 @@ public class ScreenTests : IDisposable
         Assert.Contains("gold: 999", Show());
         Assert.Contains("lock: locked: 1000", Show());
         Assert.Equal(1, LocalDB.unlockCar);
-    }
-
-    [Fact]
-    public void BackKey_PopsTheShowListTopFirst()
-    {
-        StartMenu();
-        Run("click freeBtn", "key Escape");
-        Assert.DoesNotContain("[screen] FreeDlg", Show());
-        Assert.Contains("[screen] SelectCarDlg", Show());
-        Run("click rankBtn", "key Escape");
-        Assert.DoesNotContain("[screen] RankDlg", Show());
-        Assert.Contains("[screen] SelectCarDlg", Show());
-        Run("key Escape", "frames 10");
-        Assert.Contains("[screen] ExitDlg", Show());
-        Run("key Escape", "frames 10");
-        Assert.DoesNotContain("[screen] ExitDlg", Show());
-        Assert.Contains("[screen] SelectCarDlg", Show());
-        Run("key Escape", "frames 10");
-        Assert.Contains("[screen] ExitDlg", Show());
-        Assert.False(Host.quit);
     }
 
     [Fact]

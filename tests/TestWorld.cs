@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +23,8 @@ public static class TestWorld
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
         World.Register();
         UnityEngine.Random.InitState(7);
+        // A new program has loaded no level yet (AsyncUtil keeps the last load in a static).
+        typeof(IceEngine.Utils.AsyncUtil).GetField("_async", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         if (scene != null)
         {
             Host.LoadScene(scene);

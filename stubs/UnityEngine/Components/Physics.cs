@@ -70,7 +70,7 @@ namespace UnityEngine
         FreezeAll = 126
     }
 
-    /// <summary>Keeps its settings and the forces it is given; nothing falls or tumbles.</summary>
+    /// <summary>Keeps its settings; with no physics engine the forces it is given move nothing.</summary>
     public class Rigidbody : Component
     {
         public float mass { get; set; } = 1f;
@@ -80,18 +80,9 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
-        // Sums of the forces and torques given, in world space.
-        internal Vector3 force, torque;
+        public void AddRelativeForce(Vector3 relativeForce) { }
 
-        public void AddRelativeForce(Vector3 relativeForce)
-        {
-            force += transform.rotation * relativeForce;
-        }
-
-        public void AddTorque(Vector3 torque)
-        {
-            this.torque += torque;
-        }
+        public void AddTorque(Vector3 torque) { }
     }
 
     public class Collision
@@ -116,7 +107,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        const int IgnoreRaycastLayer = 2;
         static readonly HashSet<int> ignoredLayers = new HashSet<int>();
         // Pairs whose boxes overlapped at the last SendMessages.
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -145,7 +135,7 @@ namespace UnityEngine
             foreach (Collider c in ActiveColliders())
             {
                 float distance;
-                if (c.gameObject.layer != IgnoreRaycastLayer && c.bounds.IntersectRay(ray, out distance) && distance >= 0f
+                if (c.bounds.IntersectRay(ray, out distance) && distance >= 0f
                     && distance <= (found ? hitInfo.distance : maxDistance))
                 {
                     found = true;

@@ -35,28 +35,24 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour { }
-
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         public string text { get; set; } = "";
     }
 
-    public class Image : Graphic
+    public class Image : MonoBehaviour
     {
         public float fillAmount { get; set; } = 1f;
     }
 
-    public class Selectable : MonoBehaviour { }
-
-    public class Button : Selectable
+    public class Button : MonoBehaviour
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
+    public class Toggle : MonoBehaviour
     {
         public class ToggleEvent : UnityEvent<bool> { }
 
@@ -77,27 +73,15 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : MonoBehaviour
     {
-        public class SliderEvent : UnityEvent<float> { }
-
         float current;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-
-        /// <summary>Clamped to [minValue, maxValue]; like Unity, a change invokes onValueChanged.</summary>
+        /// <summary>Clamped to Unity's default range [0, 1].</summary>
         public float value
         {
             get { return current; }
-            set
-            {
-                value = Mathf.Clamp(value, minValue, maxValue);
-                if (current == value) return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
+            set { current = Mathf.Clamp01(value); }
         }
     }
 }

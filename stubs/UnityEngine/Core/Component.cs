@@ -13,7 +13,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
@@ -64,11 +63,11 @@ namespace UnityEngine
             m_coroutines.Clear();
         }
 
-        // Steps the coroutines whose wait is over (endOfFrame: those waiting for WaitForEndOfFrame).
-        internal void StepCoroutines(bool endOfFrame)
+        // Steps the coroutines whose wait is over.
+        internal void StepCoroutines()
         {
             foreach (Coroutine c in m_coroutines.ToArray())
-                if (!c.done && c.Ready(endOfFrame)) c.Step();
+                if (!c.done && c.Ready()) c.Step();
             m_coroutines.RemoveAll(c => c.done);
         }
 
@@ -103,13 +102,11 @@ namespace UnityEngine
         float m_resume;
         int m_frame = -1;
 
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
-            if (m_wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame || m_frame == Time.frameCount) return false;
+            if (m_frame == Time.frameCount) return false;
             if (m_wait is WaitForSeconds) return Time.time >= m_resume;
             if (m_wait is AsyncOperation) return ((AsyncOperation)m_wait).isDone;
-            if (m_wait is Coroutine) return ((Coroutine)m_wait).done;
             return true;
         }
 
@@ -136,8 +133,6 @@ namespace UnityEngine
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     // A scene load: progress rises over a few frames, then the scene is built (Host.Step).
     public class AsyncOperation : YieldInstruction

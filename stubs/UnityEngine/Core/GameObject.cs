@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject (engine core): components, activation, messages, Find.
+// Stand-in for Unity's GameObject (engine core): components, activation, messages.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,8 +14,6 @@ namespace UnityEngine
         internal bool m_prefab;  // root of an asset (Host.NewPrefab)
         internal bool m_keep;    // DontDestroyOnLoad
         readonly Transform m_transform;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -140,18 +138,6 @@ namespace UnityEngine
                 Host.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
             }
             return found;
-        }
-
-        public static GameObject Find(string name)
-        {
-            string[] path = name.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (GameObject go in Host.SceneObjects())
-            {
-                if (go.name != path[0] || !go.activeInHierarchy || (name.StartsWith("/") && go.transform.parent != null)) continue;
-                Transform t = path.Length > 1 ? go.transform.Find(path[1]) : go.transform;
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
         }
     }
 }

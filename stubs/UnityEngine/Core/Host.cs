@@ -65,15 +65,13 @@ namespace UnityEngine
             foreach (MonoBehaviour b in s_behaviours.ToArray())
             {
                 if (b.m_destroyed || !b.gameObject.activeInHierarchy || b.gameObject.isAsset) continue;
-                b.StepCoroutines(false);
+                b.StepCoroutines();
                 b.RunInvokes();
             }
             Phase("LateUpdate");
             Physics.SendMessages();
             guiText.Clear();
             Phase("OnGUI");
-            foreach (MonoBehaviour b in s_behaviours.ToArray())
-                if (!b.m_destroyed && b.gameObject.activeInHierarchy) b.StepCoroutines(true);
             for (List<KeyValuePair<Object, float>> due; (due = s_destroys.FindAll(d => d.Value <= Time.time)).Count > 0;)
             {
                 s_destroys.RemoveAll(d => d.Value <= Time.time);

@@ -63,8 +63,6 @@ namespace UnityEngine
             return (Object[])result;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-
         public static Object Instantiate(Object original)
         {
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
