@@ -7,6 +7,7 @@ public class ExitDlg : ConfirmDlg
 {
     protected override void OnConfirm()
     {
+        LocalDB.save();
         Application.Quit();
     }
 }

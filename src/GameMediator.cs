@@ -105,6 +105,7 @@ public class GameMediator : Mediator
                 sound.SetChannelSoundOff(BGM, LocalDB.soundOff);
                 break;
             case Notifications.SHOW_MAIN:
+                LocalDB.save();
                 Application.LoadLevelAsync("Main");
                 break;
         }

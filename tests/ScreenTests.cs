@@ -496,7 +496,16 @@ public class ScreenTests : IDisposable
         int score = int.Parse(Find<UnityEngine.UI.Text>("overScore").text);
         int gold = LocalDB.gold;
         Assert.True(gold >= 2500);
-        Run("quit");
+        // A coin in a run left through pause and home is saved on the way home; gold held is saved on exit.
+        Run("click overRestartBtn", "frames 15");
+        Go();
+        var car = Game.Instance.mycarTrans;
+        GameScene.Instance.list_items.Add(Item.CreateInstance(0, new Vector3(car.position.x, 0, car.position.z + 15)));
+        Run("frames 20", "key Escape", "click pauseHomeBtn", "frames 5");
+        Assert.True(LocalDB.gold > gold);
+        Assert.Equal(LocalDB.gold + LocalDB.SALT, Saved(TestWorld.PrefsFile).GetProperty("ints").GetProperty(".gold").GetInt32());
+        gold = ++LocalDB.gold;
+        Run("click exitBtn", "click ComfirmBtn");
         Assert.True(Host.quit);
 
         // The second run: the program as its own process on the same save file.
