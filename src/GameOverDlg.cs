@@ -15,12 +15,14 @@ public class GameOverDlg : BasePopupUI
     // Set by GameMediator once an ad continued this run, cleared when a new run starts.
     [HideInInspector]
     public bool adUsed;
+    RankObj row;
 
     public override void Show()
     {
         base.Show();
         int score = GameUI.Instance.score;
-        LocalDB.addScore("Player", score);
+        if (adUsed) LocalDB.rankList.Remove(row);
+        row = LocalDB.addScore("Player", score);
         LocalDB.save();
         scoreTxt.text = score.ToString();
         goldTxt.text = GameUI.Instance.gold.ToString();

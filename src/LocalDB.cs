@@ -95,7 +95,7 @@ public sealed class LocalDB {
         set { PlayerPrefs.SetInt(SOUND_OFF, value ? 1 : 0); }
     }
 
-    public static void addScore(string pname, int score)
+    public static RankObj addScore(string pname, int score)
     {
         RankObj tRankObj = new RankObj();
         tRankObj.name = pname;
@@ -112,6 +112,7 @@ public sealed class LocalDB {
         // here.
         PlayerPrefs.SetString(RANK_LIST, JsonMapper.ToJson(rankList));
         Debug.Log(PlayerPrefs.GetString(RANK_LIST));
+        return tRankObj;
     }
 
     static int _compareTo(RankObj obj1, RankObj obj2)

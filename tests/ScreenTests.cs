@@ -338,7 +338,7 @@ public class ScreenTests : IDisposable
         Run("frames 100");
         Assert.Contains("[screen] GameOverDlg", Show());
         Assert.Contains("no active button continueBtn", Run("click continueBtn"));
-        Assert.Equal(int.Parse(Find<UnityEngine.UI.Text>("overScore").text), LocalDB.rankList[0].score);
+        Assert.Equal(int.Parse(Find<UnityEngine.UI.Text>("overScore").text), LocalDB.rankList.Single().score);
 
         Run("click overRestartBtn", "frames 15");
         screen = Show();
