@@ -94,6 +94,7 @@ public static class MainScene
     public static void SoundToggle(Transform parent)
     {
         var go = World.Child(parent.gameObject, "SoundToggle");
+        go.AddComponent<BoxCollider>();
         var toggle = go.AddComponent<Toggle>();
         var button = go.AddComponent<SoundButton>();
         button.btns = new List<GameObject> { World.Child(go, "soundOn"), World.Child(go, "soundOff") };

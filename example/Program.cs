@@ -90,7 +90,7 @@ public static class Program
         {
             go.GetComponent<Button>().onClick.Invoke();
         }
-        else if (go != null && go.GetComponent<Toggle>() != null)
+        else if (go != null && go.GetComponent<Toggle>() != null && collider.enabled)
         {
             go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
         }

@@ -384,7 +384,7 @@ public class ScreenTests : IDisposable
     public void G15_Sound_ToggleSavesAndTurnsEveryChannelAndTheSirenOffAndOn()
     {
         StartMenu();
-        Run("click nextBtn");
+        Run("click exitBtn", "click SoundToggle", "click CancelBtn", "frames 10", "click nextBtn");
         Assert.Contains("(sound) click", Show());
         Run("click SoundToggle", "click prevBtn");
         Assert.True(LocalDB.soundOff);
@@ -439,6 +439,7 @@ public class ScreenTests : IDisposable
         Assert.Equal(0, dlg.localPosition.y, 2);
         Assert.Contains("[screen] RateDlg", Show());
         Assert.Contains("no active button nextBtn", Run("click nextBtn"));
+        Assert.Contains("no active button SoundToggle", Run("click SoundToggle"));
 
         Assert.Contains("RiseSdk: Rate", Captured(() => Run("click ComfirmBtn")));
         Run("click CancelBtn", "frames 2");
