@@ -518,6 +518,8 @@ public class ScreenTests : IDisposable
         Assert.Contains("idx: 1\nnamefield: Player\nscore: " + score, output);
         Assert.DoesNotContain("idx: 2", output);
         Assert.DoesNotContain("(sound)", output);
+        // An empty save file (as mktemp makes) is an empty store.
+        Assert.Contains("gold: 0", RunProgram(TempFile(""), null, "frames 120", "show"));
     }
 
     // ---- the branches the jobs rest on ----

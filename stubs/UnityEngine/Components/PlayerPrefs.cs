@@ -74,10 +74,10 @@ namespace UnityEngine
             File.WriteAllText(path, JsonSerializer.Serialize(data, options));
         }
 
-        /// <summary>Forgets unsaved values and reads the file again (an empty store when there is none).</summary>
+        /// <summary>Forgets unsaved values and reads the file again (an empty store when there is none or it is empty).</summary>
         internal static void Reload()
         {
-            store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options) : new Store();
+            store = File.Exists(path) && new FileInfo(path).Length > 0 ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options) : new Store();
         }
     }
 }
