@@ -497,7 +497,7 @@ public class ScreenTests : IDisposable
         int score = int.Parse(Find<UnityEngine.UI.Text>("overScore").text);
         int gold = LocalDB.gold;
         Assert.True(gold >= 2500);
-        // A coin in a run left through pause and home is saved on the way home; gold held is saved on exit.
+        // A coin in a run left through pause and home is saved on the way home; then the exit dialog quits.
         Run("click overRestartBtn", "frames 15");
         Go();
         var car = Game.Instance.mycarTrans;
@@ -505,7 +505,7 @@ public class ScreenTests : IDisposable
         Run("frames 20", "key Escape", "click pauseHomeBtn", "frames 5");
         Assert.True(LocalDB.gold > gold);
         Assert.Equal(LocalDB.gold + LocalDB.SALT, Saved(TestWorld.PrefsFile).GetProperty("ints").GetProperty(".gold").GetInt32());
-        gold = ++LocalDB.gold;
+        gold = LocalDB.gold;
         Run("click exitBtn", "click ComfirmBtn");
         Assert.True(Host.quit);
 
