@@ -32,9 +32,9 @@ public class FPS : MonoBehaviour
     void Update()
     {
         timeleft -= Time.deltaTime;
-        // Sums per-frame rates scaled by timeScale, so a paused game (timeScale 0) reads 0;
+        // Sums per-frame rates scaled by timeScale, so a paused frame (timeScale 0) counts 0;
         // averaged below, e.g. 30 frames summing 1800 give 60.00.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.timeScale > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

@@ -58,6 +58,7 @@ public class IceAudio : MonoBehaviour
 		AudioSource src = GetAudioSource (name);
 		if (src != null && src.isPlaying) {
 			src.Stop ();
+			src.transform.parent = null;
 			GameObject.Destroy(src.gameObject);
 		}
 		// The slot is cleared even when the source was not playing, but then its GameObject stays

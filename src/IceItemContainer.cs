@@ -144,7 +144,7 @@ class NameComparer : IComparer<Transform>
 	int prefixLen = 0;
 	public NameComparer(string prefix)
 	{	
-		prefixLen = prefix.Length;
+		prefixLen = prefix == null ? 0 : prefix.Length;
 	}
 	public int Compare(Transform x, Transform y) 
 	{

@@ -300,8 +300,8 @@ public class IceScrollPanel : IceBehaviour
                 // Half the visible area plus half an item, so an item wraps only once it is fully
                 // out of view.
                 float offset = (activeArea.x + layer.ItemSize.x) * 0.5f;
-                minc = -offset + contentOffset.x;
-                maxc = offset + contentOffset.x;
+                minc = -offset;
+                maxc = offset;
 
                 while (iTemp != null)
                 {
@@ -327,8 +327,8 @@ public class IceScrollPanel : IceBehaviour
             else
             {
                 float offset = (activeArea.y + layer.ItemSize.y) * 0.5f;
-                minc = -offset + contentOffset.y;
-                maxc = offset + contentOffset.y;
+                minc = -offset;
+                maxc = offset;
 
                 while(iTemp != null)
                 {

@@ -38,6 +38,9 @@ public sealed class LocalDB {
     public static void Clear()
     {
         PlayerPrefs.DeleteAll();
+        _rankList = null;
+        _selectCar = 0;
+        _gold = SALT;
     }
 
     private static bool _hasInit = false;

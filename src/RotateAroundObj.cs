@@ -243,7 +243,7 @@ public class RotateAroundObj : MonoBehaviour
 	{
 		if(target==null) return;
 		offset = value;
-		setAngle(angle);
+		setAngle(angle, true);
 	}
 
 	public void setAngleRange(Vector2 value)
@@ -253,20 +253,20 @@ public class RotateAroundObj : MonoBehaviour
 		// y.
 		if(value.y<value.x) throw new System.Exception("Angle Range's Y value must be greater then the X value!");
 		angleRange = value;
-		setAngle(angle);
+		setAngle(angle, true);
 	}
 	
 	public void setAngleDeltaDisRate(Vector2 value)
 	{
 		if(target==null) return;
 		angleDeltaDisRate = value;
-		setAngle(angle);
+		setAngle(angle, true);
 	}
 
 	public void setDistance(float value)
 	{
 		if(target==null || Mathf.Approximately(dis, value)) return;
 		dis = value;
-		setAngle(angle);
+		setAngle(angle, true);
 	}
 }

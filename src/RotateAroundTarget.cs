@@ -68,6 +68,7 @@ public class RotateAroundTarget : MonoBehaviour
         position = value;
 
         Vector3 rotateCenter = !isOffsetChangeRotatePoint ? target.position : target.position + offset;
+        Vector3 startPosition = this.startPosition - rotateCenter, endPosition = this.endPosition - rotateCenter;
         Vector3 pos = transform.position;
 
         float offsetX = 0;

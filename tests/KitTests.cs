@@ -235,6 +235,8 @@ public partial class KitTests
         orbit.Loop = true;
         orbit.setAngle(1.5f);
         Assert.Equal(0f, orbit.angle);
+        orbit.setDistance(3);
+        Assert.Equal(3f, orbit.transform.position.x, 3);
     }
 
     [Fact]
@@ -242,14 +244,15 @@ public partial class KitTests
     {
         var ends = new[]
         {
-            new[] { new Vector3(0, 2, -3), new Vector3(0, 2, 3) },
-            new[] { new Vector3(1, 0, -2), new Vector3(1, 0, 4) },
-            new[] { new Vector3(2, 1, 0), new Vector3(2, 5, 0) },
+            new[] { new Vector3(10, 5, -3), new Vector3(10, 5, 3) },
+            new[] { new Vector3(11, 3, -2), new Vector3(11, 3, 4) },
+            new[] { new Vector3(12, 4, 0), new Vector3(12, 8, 0) },
         };
         var arcs = new RotateAroundTarget[3];
         TestWorld.Scene(() =>
         {
             var target = Obj("Target").transform;
+            target.position = new Vector3(10, 3, 0);
             for (int i = 0; i < 3; i++)
             {
                 arcs[i] = Obj("Orbiter" + i).AddComponent<RotateAroundTarget>();
@@ -441,6 +444,10 @@ public partial class KitTests
         {
             Transform content;
             IceScrollPanel scroll = ScrollScene(out content);
+            // A click at the centre does not move the wrap window.
+            scroll.mouseEnabled = true;
+            Mouse(640, 360, true);
+            Mouse(640, 360, false);
             scroll.autoScroll = true;
             scroll.scrollSpeed = speed;
             Host.Frames(120);
@@ -475,6 +482,9 @@ public partial class KitTests
         Near(new Vector3(9, 9, 9), list.transform.Find("other").localPosition);
         list.transform.Find("item2").gameObject.SetActive(false);
         Assert.Equal(new[] { "item1", "item10" }, list.ActiveItems.ConvertAll(t => t.name));
+        list.ItemPrefix = null;
+        list.Reposition();
+        Assert.Equal(3, list.ActiveItems.Count);
     }
 
     [Fact]
@@ -488,5 +498,11 @@ public partial class KitTests
         fps.SetActive(true);
         Host.Frames(20);
         Assert.Matches(@"^30\.00 / \d+MB$", Assert.Single(Host.guiText));
+        // The 5 paused frames count 0 in the window of 21.
+        Time.timeScale = 0;
+        Host.Frames(5);
+        Time.timeScale = 1;
+        Host.Frames(15);
+        Assert.Matches(@"^22\.86 / \d+MB$", Host.guiText[0]);
     }
 }

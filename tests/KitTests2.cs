@@ -174,6 +174,10 @@ public partial class KitTests
         Assert.Null(audio.Play(0, false, 1, 1, AudioRolloffMode.Linear, 0.5f));
         Host.Frames(20);
         Assert.NotNull(audio.Play(0, false, 1, 1, AudioRolloffMode.Linear, 0.5f));
+        // Looping a playing clip starts it again on a new source.
+        audio.Play(0, true);
+        Host.Step();
+        Assert.True(audio.IsPlaying(0));
     }
 
     [Fact]
@@ -243,6 +247,7 @@ public partial class KitTests
         TestWorld.Scene(() => { });
         LocalDB.Clear();
         LocalDB.gold = 1234;
+        LocalDB.selectCar = 2;
         LocalDB.save();
         LocalDB.unlockCar = (byte)(LocalDB.unlockCar | 1 << 2);
         UnityEngine.Random.InitState(2);
@@ -259,8 +264,10 @@ public partial class KitTests
         JsonData saved = JsonMapper.ToObject(PlayerPrefs.GetString(".ranklist"));
         Assert.Equal(20, saved.Count);
         Assert.Equal(1000025, (int)saved[0]["score"]);
-        ranks.Clear();
         LocalDB.Clear();
+        Assert.Equal(0, LocalDB.gold);
+        Assert.Empty(LocalDB.rankList);
+        Assert.Equal(0, LocalDB.selectCar);
         PlayerPrefs.Save();
     }
 
