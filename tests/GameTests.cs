@@ -269,6 +269,11 @@ public class GameTests
         police.SetZ(car.position.z - 320, false);
         Host.Step();
         Assert.False(police.active);
+        // Removed, it is no obstacle where it stands.
+        police.SetX(car.position.x, false);
+        police.SetZ(car.position.z + 1, false);
+        Host.Step();
+        Assert.False(police.flashing);
     }
 
     static Transform Station()

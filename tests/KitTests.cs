@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,18 @@ public partial class KitTests
         Host.mousePosition = new Vector3(x, y, 0);
         if (down.HasValue) Host.MouseButton(0, down.Value);
         Host.Step();
+    }
+
+    /// <summary>What <paramref name="act"/> writes to the console, errors included.</summary>
+    static string Logged(Action act)
+    {
+        TextWriter output = Console.Out, errors = Console.Error;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        Console.SetError(log);
+        try { act(); }
+        finally { Console.SetOut(output); Console.SetError(errors); }
+        return log.ToString();
     }
 
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
@@ -313,6 +326,8 @@ public partial class KitTests
         Assert.InRange(cam.position.x, 0.01f, 9f);
         Host.Frames(90);
         Near(target.position, cam.position);
+        cam.GetComponent<SmoothFollow3D>().lookAtTarget = null;
+        Assert.Empty(Logged(Host.Step));
     }
 
     static void LineScene(TouchLine line)

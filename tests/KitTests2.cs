@@ -155,6 +155,11 @@ public partial class KitTests
         Assert.Null(sound.Play("bgm", 0));
         sound.SetChannelSoundOff("bgm", false);
         Assert.Single(bgm.GetAllAudioSources(), s => s.isPlaying && s.loop);
+        // A dropped channel's player is gone after the frame.
+        sound.channels.Remove("bgm");
+        sound.InitAudioPlayers();
+        Host.Step();
+        Assert.Single(sound.GetComponentsInChildren<IceAudio>());
     }
 
     [Fact]
@@ -360,5 +365,7 @@ public partial class KitTests
         Assert.Equal(3, Host.guiText.Count);
         Assert.StartsWith("iTween can spin", Host.guiText[0]);
         Assert.Equal("http://itween.pixelplacement.com", Host.guiText[2]);
+        Host.guiButton = Host.guiText[2];
+        Assert.Equal("OpenURL http://itween.pixelplacement.com\n", Logged(Host.Step));
     }
 }

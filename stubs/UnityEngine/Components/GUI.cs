@@ -1,5 +1,5 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout), written from this project's callers, with no
-// renderer: the text drawn goes to Host.guiText; buttons are never clicked.
+// renderer: the text drawn goes to Host.guiText; a button is pressed in the frame whose Host.guiButton is its text.
 namespace UnityEngine
 {
     public static class GUI
@@ -7,7 +7,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text)
         {
             Host.guiText.Add(text);
-            return false;
+            return text == Host.guiButton;
         }
     }
 
@@ -21,7 +21,7 @@ namespace UnityEngine
         public static bool Button(string text)
         {
             Host.guiText.Add(text);
-            return false;
+            return text == Host.guiButton;
         }
 
         public static void BeginHorizontal() { }

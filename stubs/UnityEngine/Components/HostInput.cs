@@ -29,6 +29,9 @@ namespace UnityEngine
             Input.SetMouseButton(button, down);
         }
 
+        /// <summary>The text of the GUI button pressed in the next frame only.</summary>
+        public static string guiButton;
+
         public static void SetAxis(string axisName, float value)
         {
             Input.SetAxis(axisName, value);

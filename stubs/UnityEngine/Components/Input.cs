@@ -55,6 +55,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             keys.Clear();
+            Host.guiButton = null;
             for (int i = 0; i < 3; i++)
             {
                 buttonsDown[i] = false;

@@ -12,11 +12,13 @@ namespace UnityEngine
         internal virtual Vector3 localCenter { get { return Vector3.zero; } }
         internal virtual Vector3 localSize { get { return Vector3.one; } }
 
-        /// <summary>World axis-aligned box of the local box moved by the transform's position, rotation and lossyScale.</summary>
+        /// <summary>World axis-aligned box of the local box moved by the transform's position, rotation and lossyScale;
+        /// empty for a disabled collider or an inactive object.</summary>
         public Bounds bounds
         {
             get
             {
+                if (!enabled || !gameObject.activeInHierarchy) return new Bounds();
                 Vector3 half = localSize * 0.5f;
                 Bounds box = new Bounds(LocalToWorld(transform, localCenter - half), Vector3.zero);
                 for (int i = 1; i < 8; i++)

@@ -202,7 +202,7 @@ namespace UnityEngine
             foreach (GameObject g in tree) g.m_destroyed = true;
             obj.m_destroyed = true;
             if (obj is Component) ((Component)obj).gameObject.m_components.Remove((Component)obj);
-            if (go != null && go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
+            if ((object)go != null && go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
         }
 
         static void Sweep()

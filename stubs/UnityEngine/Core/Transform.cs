@@ -92,7 +92,7 @@ namespace UnityEngine
             m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
