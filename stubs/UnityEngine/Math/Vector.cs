@@ -1,5 +1,4 @@
 // Stand-in for Unity's Vector2 and Vector3 (math), written for this project's callers.
-using System;
 using System.Globalization;
 
 namespace UnityEngine
