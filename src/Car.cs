@@ -642,8 +642,8 @@ public abstract class Car : DeObject
     }
 
     /// <summary>
-    /// Starts at most one forced lane change among cars 50 to 100 ahead of the player; returns
-    /// whether one began.
+    /// Starts at most one forced lane change among cars driving straight 50 to 100 ahead of the
+    /// player; returns whether one began.
     /// </summary>
     public static bool randomNpcTurn()
     {
@@ -663,7 +663,7 @@ public abstract class Car : DeObject
         for (i = activeCars.Count - 1; i >= 0; i--)
         {
             temp = activeCars[i];
-            if (temp.transform != null && temp.active && !temp.IsCollider && !temp.flashing)
+            if (temp.transform != null && temp.active && !temp.IsCollider && !temp.flashing && temp.state == ST_NORMAL)
             {
                 disZ = temp.transform.position.z - posZ;
                 if (disZ > minDisZ && disZ < maxDisZ)

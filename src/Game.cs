@@ -473,13 +473,12 @@ public class Game: MonoBehaviour
         {
             case SPEED_STATE.NORMAL:
                 // Speed eases back to baseCarSpeed at three times acceleration. It snaps exactly
-                // once within one frame's acceleration, which avoids oscillating around the
-                // target.
-                if (_moveSpeed.z < baseCarSpeed.z - moveAcc.z * Time.deltaTime)
+                // once within one such step, which avoids oscillating around the target.
+                if (_moveSpeed.z < baseCarSpeed.z - moveAcc.z * Time.deltaTime * 3)
                 {
                     moveSpeed = _moveSpeed + moveAcc * Time.deltaTime * 3;
                 }
-                else if (_moveSpeed.z > baseCarSpeed.z + moveAcc.z * Time.deltaTime)
+                else if (_moveSpeed.z > baseCarSpeed.z + moveAcc.z * Time.deltaTime * 3)
                 {
                     moveSpeed = _moveSpeed - moveAcc * Time.deltaTime * 3;
                 }
@@ -1224,6 +1223,7 @@ public class Game: MonoBehaviour
         Global.maxNpcCarNum = Global.instance.minNpcNum;
         Global.m_score = 0;
         Global.m_distance = 0;
+        randomNpcTurnCount = 0;
         scene.InitScene();
         
         carLife = Global.instance.myCars[selectCar].carLife;
@@ -1438,7 +1438,7 @@ public class Game: MonoBehaviour
     
     public void generateNpcCars()
     {
-        if (Car.activeCars.Count > Global.maxNpcCarNum)
+        if (Car.activeCars.Count >= Global.maxNpcCarNum)
         {
             return;
         }

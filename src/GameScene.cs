@@ -123,15 +123,6 @@ public class GameScene : MonoBehaviour
     {
         foreach (Item item in list_items)
         {
-            if (item.transform != null && item.transform.GetComponent<BoxCollider>() == null)
-            {
-                // Give back the box that RemoveItemCollider took, so the pooled object can be hit again.
-                BoxCollider box = Resources.Load<GameObject>(Global.ITEM_NAME[item.Type]).GetComponent<BoxCollider>();
-                BoxCollider copy = item.transform.gameObject.AddComponent<BoxCollider>();
-                copy.center = box.center;
-                copy.size = box.size;
-                copy.isTrigger = box.isTrigger;
-            }
             item.Dispose();
         }
         list_items.Clear();

@@ -157,7 +157,7 @@ public class GameUI : MonoBehaviour {
 	public void ShowAddScoreTxt(float targetX, int scoreNum){
 		for(int i = 0; i < addScoreTxtList.Count; i++ ){
 			if(!addScoreTxtList[i].gameObject.activeSelf){
-				addScoreTxtList[i].position = new Vector3(targetX * 50, -30, 0);
+				addScoreTxtList[i].localPosition = new Vector3(targetX * 50, -30, 0);
 				addScoreTxtList[i].gameObject.SetActive(true);
 				addScoreTxtList[i].GetComponent<Text>().text = "+" + scoreNum;
 				float targetPos;

@@ -56,15 +56,19 @@ public class Item : DeObject
         transform.parent = null;
         SetActive(true);
 		collider = transform.GetComponent<BoxCollider>();
+		// A pooled object whose box RemoveItemCollider turned off can be hit again.
+		if(collider != null){
+			collider.enabled = true;
+		}
     }
 
 	private BoxCollider collider;
 	/// <summary>
-	/// Returns false when the object has no BoxCollider, e.g. after RemoveItemCollider destroyed
-	/// it.
+	/// Returns false when the object has no BoxCollider, or after RemoveItemCollider turned it
+	/// off.
 	/// </summary>
 	public bool HitTest(Bounds bounds){
-		if(collider != null){
+		if(collider != null && collider.enabled){
 			return collider.bounds.Intersects(bounds);
 		}else{
 			return false;
@@ -125,9 +129,10 @@ public class Item : DeObject
 					isShowAttention = true; 
 					GameUI.Instance.ShowAttentionSprite(transform.position.x,true);
 					DelayInvoke.delayDo(()=>{
-						// The item may have been disposed before the delay ends.
-						if (transform != null) {
-							GameUI.Instance.ShowAttentionSprite(transform.position.x,false);
+						// Hidden even when the item was disposed before the delay ends, unless the
+						// game screen is gone.
+						if (GameUI.Instance != null) {
+							GameUI.Instance.ShowAttentionSprite(w.x,false);
 						}
 					}, 2);
 				}
@@ -144,7 +149,7 @@ public class Item : DeObject
             BoxCollider bc = transform.GetComponent<BoxCollider>();
             if (bc)
             {
-                GameObject.Destroy(bc);
+                bc.enabled = false;
             }
         }
     }

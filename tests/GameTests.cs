@@ -155,6 +155,29 @@ public class GameTests
         Global.instance.maxNpcNum = 8;
         Until(() => recycled.activeSelf, 600);
         Assert.True(recycled.transform.position.z - car.position.z > 150);
+
+        // A car already changing lanes is left to finish its change.
+        Quiet();
+        var changing = Npc(2, 70);
+        changing.updateRoadIdx(1, false);
+        changing.state = 1;
+        car.position = new Vector3(6.3f, car.position.y, car.position.z);
+        Global.instance.randomNpcTurnDis = 1;
+        Host.Step();
+        Global.instance.randomNpcTurnDis = 300;
+        Until(() => changing.state == 0, 300);
+        Assert.Equal(-2.1f, changing.GetX());
+
+        // A restarted run asks for random lane changes from its own start.
+        TestWorld.Run("click pauseBtn", "click pauseRestartBtn", "frames 15", "tap");
+        Until(() => game.state == Game.ST_RUN, 300);
+        Quiet();
+        car.position = new Vector3(-6.3f, car.position.y, car.position.z);
+        turner = Npc(2, 70);
+        Global.instance.randomNpcTurnDis = 1;
+        Host.Step();
+        Global.instance.randomNpcTurnDis = 300;
+        Assert.Equal(1, turner.curRoadIdx);
     }
 
     [Fact]
@@ -224,6 +247,7 @@ public class GameTests
         Assert.Equal("3", Text("life"));
 
         // A giant obstacle shows a warning for 2 s and crashes the car.
+        var far = Put(0, 290);
         Put(4, 200);
         TestWorld.Run("frames 2");
         Assert.True(Shown("Attention"));
@@ -232,8 +256,15 @@ public class GameTests
         Until(() => game.state == Game.ST_AFTER_COLLIDE, 60);
         Assert.Equal("2", Text("life"));
 
-        // God mode makes the car see-through.
+        // The crash turned off the boxes of the items on the road; their pooled objects can be collected again.
+        far.Dispose();
+        GameScene.Instance.list_items.Remove(far);
         Until(() => game.state == Game.ST_RUN, 300);
+        Put(0, 6);
+        TestWorld.Run("frames 5");
+        Assert.Equal("15", Text("gold"));
+
+        // God mode makes the car see-through.
         Put(2, 6);
         TestWorld.Run("frames 5");
         Assert.True(Shown("God"));
