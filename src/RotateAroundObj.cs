@@ -192,6 +192,7 @@ public class RotateAroundObj : MonoBehaviour
 
 	public void LookAtTarget()
 	{
+		if(target==null) return;
 		transform.LookAt(target.position+offset, lookAtWorldUp);
 		float disX=0, disY=0;
 		Vector3 pos = transform.position,targetPos = target.position;

@@ -33,10 +33,10 @@ public class RotateAroundTarget : MonoBehaviour
 
     void Awake()
     {
-        // Awake calls computeCurve, which reads target.position with no null check, so target must
-        // be assigned before the component wakes.
+        // Without a target there is no curve yet; computeCurve must run once target is assigned.
         enabled = true;
-        computeCurve();
+        if (target != null)
+            computeCurve();
     }
 
     void Update()
@@ -79,11 +79,12 @@ public class RotateAroundTarget : MonoBehaviour
         {
             case CommonEnum.Axis.X:
                 // When the endpoints share y, the path is a half ellipse: theta runs from -PI/2 to
-                // PI/2 as position goes 0 to 1, rParam is the half-distance along z and curvature
-                // scales the other radius. Otherwise the path is the parabola z = a*y*y + b.
+                // PI/2 as position goes 0 to 1 (from PI/2 to 3PI/2 when the z span is negative),
+                // rParam is the half-distance along z and curvature scales the other radius.
+                // Otherwise the path is the parabola z = a*y*y + b.
                 if(Mathf.Abs(endPosition.y - startPosition.y) < 0.001f)
                 {
-                    theta = Mathf.PI * position - Mathf.PI / 2;
+                    theta = (endPosition.z - startPosition.z) < 0 ? Mathf.PI * position + Mathf.PI / 2 : Mathf.PI * position - Mathf.PI / 2;
                     offsetY = curvature * rParam * Mathf.Cos(theta) + x1Param;
                     offsetZ = rParam * Mathf.Sin(theta) + z1Param;
                     offsetX = position * (endPosition.x - startPosition.x) + startPosition.x;
@@ -128,7 +129,7 @@ public class RotateAroundTarget : MonoBehaviour
             default:
                 if (Mathf.Abs(endPosition.x - startPosition.x) < 0.001f)
                 {
-                    theta = Mathf.PI * position - Mathf.PI / 2;
+                    theta = (endPosition.y - startPosition.y) < 0 ? Mathf.PI * position + Mathf.PI / 2 : Mathf.PI * position - Mathf.PI / 2;
                     offsetX = curvature * rParam * Mathf.Cos(theta) + x1Param;
                     // In this branch z1Param carries the midpoint used for y, since computeCurve
                     // stores it in the same field.
@@ -244,6 +245,8 @@ public class RotateAroundTarget : MonoBehaviour
         if (target == null)
             return;
         offset = value;
+        computeCurve();
+
         setPosition(position, true);
     }
 

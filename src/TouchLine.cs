@@ -118,7 +118,7 @@ public class TouchLine
 
 	public Vector3 GetScreenToWorldPoint()
 	{
-		Vector3 screenToWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y,Camera.main.transform.position.z));
+		Vector3 screenToWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y,-Camera.main.transform.position.z));
 		return screenToWorldPoint;
 	}
 
@@ -171,8 +171,8 @@ public class TouchLine
 	}
 
 	/// <summary>
-	/// Shrinking the first box by 10% keeps neighbouring segments, whose ends touch, from counting
-	/// as a closed loop.
+	/// Neighbouring segments, whose ends touch, are not compared; the other pairs are compared with
+	/// the first box shrunk by 10%.
 	/// </summary>
 	public bool IsLinesClosed()
 	{
@@ -186,7 +186,7 @@ public class TouchLine
 			for(int j = lineRenderList.Count - 1;j > 0;j--)
 			{
 				lineBound2 = lineRenderList[j].bounds;
-				if(lineBound1.Intersects(lineBound2) && i != j)
+				if(lineBound1.Intersects(lineBound2) && Mathf.Abs(i - j) > 1)
 				{
 					Debug.Log("find the lines closed111");
 					isClosed = true;
@@ -246,6 +246,7 @@ public class TouchLine
 	public void DestroyLineObjs()
 	{
 		lastPoint.z = initPos;
+		lineRenderList.Clear();
 		foreach (Transform childObj in lineParentObj.transform)
 		{	
 			GameObject lineObj = childObj.gameObject;

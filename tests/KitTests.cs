@@ -286,6 +286,20 @@ public partial class KitTests
             Vector3 chord = ends[i][1] - ends[i][0];
             Assert.Equal(chord.magnitude / 2, (arcs[i].transform.position - (ends[i][0] + ends[i][1]) / 2).magnitude, 3);
         }
+        // With the ends swapped, position 0 is still the start.
+        for (int i = 0; i < 3; i++)
+        {
+            arcs[i].setStartPosition(ends[i][1]);
+            arcs[i].setEndPosition(ends[i][0]);
+            arcs[i].setPosition(0, true);
+            Near(ends[i][1], arcs[i].transform.position);
+        }
+        // An offset that moves the rotation centre keeps the path on its ends.
+        arcs[1].isOffsetChangeRotatePoint = true;
+        arcs[1].setOffset(new Vector3(0, 0, 1));
+        Near(ends[1][1], arcs[1].transform.position);
+        // Added before its target is set, it wakes without an error.
+        Assert.Empty(Logged(() => Obj("Late").AddComponent<RotateAroundTarget>()));
     }
 
     [Fact]
@@ -361,6 +375,12 @@ public partial class KitTests
         Assert.False(line.IsPointInPolygon(new Vector3(-5, -2, 0)));
         Assert.True(line.IsBoundsInPolygon(new Bounds(Vector3.zero, Vector3.one * 0.5f)));
         Assert.False(line.IsBoundsInPolygon(new Bounds(Vector3.zero, Vector3.one * 6)));
+        // A sharp V is an open stroke.
+        line.ReleaseLineParams(true);
+        touch(600, 460);
+        touch(640, 260);
+        touch(620, 460);
+        Assert.False(line.IsLinesClosed());
     }
 
     [Fact]
@@ -381,6 +401,9 @@ public partial class KitTests
         Vector3 a = TouchLine.GetScreenPoint(seg1.bounds.min), b = TouchLine.GetScreenPoint(seg1.bounds.max);
         Assert.Equal(500f, Mathf.Min(a.x, b.x), 1);
         Assert.Equal(660f, Mathf.Max(a.x, b.x), 1);
+        // The line lies 10 in front of the camera, on the plane z = 0.
+        Assert.Equal(10f, a.z, 3);
+        Assert.False(line.IsLinesClosed());
     }
 
     [Fact]
