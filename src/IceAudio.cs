@@ -164,7 +164,11 @@ public class IceAudio : MonoBehaviour
      
         //play
         AudioSource src = GetAudioSource(name, true);
-        // GetAudioSource returns null when the clip is missing, and this line has no null check.
+        // GetAudioSource returns null when the clip is missing: nothing plays.
+        if (src == null)
+        {
+            return null;
+        }
         if (src.isPlaying)
         {
             if (loop)

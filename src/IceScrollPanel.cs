@@ -262,6 +262,9 @@ public class IceScrollPanel : IceBehaviour
 				{
 					mouseDown = true;
 					mouseDownPosition = mousePosition;
+					// A glide or rollback still running stops, so that it does not move the content
+					// away from the cursor.
+					Go.killAllTweensWithTarget(this);
 					
 					// Content position relative to the cursor, so dragging moves content one to
 					// one.

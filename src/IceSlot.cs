@@ -44,7 +44,7 @@ public class IceSlot : MonoBehaviour {
             }
             Item = newItem;
         }
-        // Duration is kept at 1 or more because StartRoll divides by Duration - 1.
+        // Duration is kept at 1 or more; StartRoll decelerates over Duration - 1 seconds.
         Duration = Duration < 1 ? 1 : Duration;
         Item = Item.First;
         Item.Reset();
@@ -90,10 +90,12 @@ public class IceSlot : MonoBehaviour {
                 Item = Item.First;
                 if (Item.Id == stopIdx)
                 {
-                    // Snaps the chosen item to y = 0 and fires onComplete once.
+                    // The chosen item, first and below y = 0, keeps slowing until it turns
+                    // back up; once no more than stopSpeed below 0, it snaps to y = 0 and onComplete
+                    // fires once.
                     Vector3 pos = Item.Trans.localPosition;
                     float stopSpeed = StopSpeed * 0.2f;
-                    if (pos.y <= stopSpeed || pos.y >= -stopSpeed)
+                    if (pos.y >= -stopSpeed)
                     {
                         pos.y = 0;
                         Item.Trans.localPosition = pos;
@@ -123,8 +125,8 @@ public class IceSlot : MonoBehaviour {
         speed = Speed < 0 ? StartSpeed : Speed;
         this.onComplete = onComplete;
         // Per-frame decrement using this frame's deltaTime. For example, 60 * 0.02 / 4 = 0.3 per
-        // frame takes 180 frames to fall from 60 to 6.
-        speedAcc = speed * Time.deltaTime / (Duration - 1);
+        // frame takes 180 frames to fall from 60 to 6. A Duration of 1 or less drops it in one frame.
+        speedAcc = Duration > 1 ? speed * Time.deltaTime / (Duration - 1) : speed;
         if (idx < 0)
         {
             // Weighted pick on cumulative Rates. With Rates {0.2, 0.3, 0.5}, a roll of 0.55 passes

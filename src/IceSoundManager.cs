@@ -228,12 +228,12 @@ public class IceSoundManager : MonoBehaviour
 
     public void SetChannelVolume(string channel, float volume)
     {
-        // The stored volume is clamped to [0,1], but SetVolumeAll receives the unclamped argument.
+        // The volume is clamped to [0,1], both stored and given to the player.
         volumes[channel] = volume < 0f ? 0f : (volume > 1f ? 1f : volume);
         IceAudio audioPlayer = GetAudioPlayer(channel);
         if (audioPlayer != null)
         {
-            audioPlayer.SetVolumeAll(volume);
+            audioPlayer.SetVolumeAll(volumes[channel]);
         }
     }
 
@@ -268,12 +268,12 @@ public class IceSoundManager : MonoBehaviour
             }
             else
             {
-                // Writing the field directly skips the pause or resume that the SoundOff property
-                // would run.
+                // Writing the field directly skips the resume that the SoundOff property would run;
+                // switching off still pauses.
                 audioPlayer._SoundOff = value;
                 if (value)
                 {
-                    audioPlayer.ResumeAll();
+                    audioPlayer.PauseAll();
                 }
             }
         }

@@ -434,6 +434,13 @@ public partial class KitTests
         Host.Frames(300);
         Assert.True(done);
         for (int i = 0; i < 5; i++) Assert.Equal(100f * ((i + 2) % 5), slot.Items[i].localPosition.y, 3);
+        // Rolled to the same item again, it comes back to 0 instead of snapping there from a row away.
+        done = false;
+        float y = 0;
+        slot.StartRoll(-1, () => done = true, 3);
+        for (int f = 0; f < 300 && !done; f++) { y = slot.Items[3].localPosition.y; Host.Step(); }
+        Assert.True(done);
+        Assert.InRange(y, -slot.StopSpeed, slot.StopSpeed);
     }
 
     /// <summary>A panel of 10 rows of 100 that shows 3, over a container laid out downwards.</summary>
@@ -473,6 +480,15 @@ public partial class KitTests
         Host.Frames(40);
         // The end bound: 10 rows minus the 3 shown, of 100 each.
         Assert.Equal(700f, content.localPosition.y, 2);
+        // A press during a glide stops it: the rows follow the cursor.
+        Mouse(640, 360, true);
+        Mouse(640, 460);
+        Mouse(640, 560, false);
+        Host.Frames(2);
+        Mouse(640, 360, true);
+        float y = content.localPosition.y;
+        Mouse(640, 400);
+        Assert.Equal(y + 40, content.localPosition.y, 2);
     }
 
     [Fact]

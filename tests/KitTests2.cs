@@ -149,6 +149,9 @@ public partial class KitTests
         Assert.True(hit.mute);
         sound.Pause("sfx", 1);
         Assert.False(hit.isPlaying);
+        // Switched off without auto play, a channel still pauses.
+        sound.SetChannelSoundOff("sfx", true, false);
+        Assert.False(sound.GetAudioSource(0, "sfx").isPlaying);
 
         sound.SetChannelSoundOff("bgm", true);
         Assert.False(music.isPlaying);
@@ -183,6 +186,11 @@ public partial class KitTests
         audio.Play(0, true);
         Host.Step();
         Assert.True(audio.IsPlaying(0));
+        // An empty clip slot plays nothing.
+        audio.audioClips[0] = null;
+        audio.ClearAll();
+        Host.Step();
+        Assert.Null(audio.Play(0));
     }
 
     [Fact]
