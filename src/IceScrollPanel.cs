@@ -160,7 +160,8 @@ public class IceScrollPanel : IceBehaviour
                         // Flick speed in pixels per second, from press to release.
                         speed = (mousePosition.x - mouseDownPosition.x) / (Time.realtimeSinceStartup - mouseDownTime);
 
-                        if (!Mathf.Approximately(speed, 0))
+                        // A still release glides for no time, so that content a press stopped
+                        // past a bound still rolls back.
                         {
                             // Duration grows with the square of speed and is capped at
                             // MAX_SCROLL_TIME. For example, 50 px/s with speedRate 0.01 gives 0.5
@@ -211,7 +212,6 @@ public class IceScrollPanel : IceBehaviour
                     {
                         speed = (mousePosition.y - mouseDownPosition.y) / (Time.realtimeSinceStartup - mouseDownTime);
 
-                        if(!Mathf.Approximately(speed, 0))
                         {
                             time = (speed < 0 ? -speed : speed) * speedRate;
                             time = time * time;

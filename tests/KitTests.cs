@@ -489,6 +489,14 @@ public partial class KitTests
         float y = content.localPosition.y;
         Mouse(640, 400);
         Assert.Equal(y + 40, content.localPosition.y, 2);
+        // A still tap stops rows gliding past the end, which then roll back.
+        Mouse(640, 600, false);
+        Host.Frames(10);
+        Mouse(640, 360, true);
+        Mouse(640, 360, false);
+        Assert.True(content.localPosition.y > 700, "y " + content.localPosition.y);
+        Host.Frames(20);
+        Assert.Equal(700f, content.localPosition.y, 2);
     }
 
     [Fact]
