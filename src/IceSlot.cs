@@ -90,8 +90,8 @@ public class IceSlot : MonoBehaviour {
                 Item = Item.First;
                 if (Item.Id == stopIdx)
                 {
-                    // The chosen item, first and below y = 0, keeps slowing until it turns
-                    // back up; once no more than stopSpeed below 0, it snaps to y = 0 and onComplete
+                    // The chosen item, first and below y = 0, keeps slowing until it turns back
+                    // up; once no more than stopSpeed below 0, it snaps to y = 0 and onComplete
                     // fires once.
                     Vector3 pos = Item.Trans.localPosition;
                     float stopSpeed = StopSpeed * 0.2f;
@@ -125,7 +125,8 @@ public class IceSlot : MonoBehaviour {
         speed = Speed < 0 ? StartSpeed : Speed;
         this.onComplete = onComplete;
         // Per-frame decrement using this frame's deltaTime. For example, 60 * 0.02 / 4 = 0.3 per
-        // frame takes 180 frames to fall from 60 to 6. A Duration of 1 or less drops it in one frame.
+        // frame takes 180 frames to fall from 60 to 6. A Duration of 1 or less drops it in one
+        // frame.
         speedAcc = Duration > 1 ? speed * Time.deltaTime / (Duration - 1) : speed;
         if (idx < 0)
         {

@@ -160,7 +160,7 @@ public class GameTests
         Quiet();
         var changing = Npc(2, 70);
         changing.updateRoadIdx(1, false);
-        changing.state = 1;
+        changing.state = 1; // turning left
         car.position = new Vector3(6.3f, car.position.y, car.position.z);
         Global.instance.randomNpcTurnDis = 1;
         Host.Step();
